@@ -1,0 +1,117 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Windows.Input;
+using System.Windows.Media.Imaging;
+using RaldaVio.Launcher.Helpers;
+using RaldaVio.Launcher.Models;
+
+namespace RaldaVio.Launcher.ViewModels.Pages.Events
+{
+    /// <summary>
+    /// Event banner. Its picture downloads when the object is built, and OpenEvent opens the
+    /// event's web page.
+    /// </summary>
+    public class EventItemViewModel : ViewModelBase
+    {
+        private BitmapImage _source;
+
+        public BitmapImage Source
+        {
+            get => _source;
+            set
+            {
+                if (Equals(_source, value))
+                    return;
+
+                _source = value;
+                OnPropertyChanged(nameof(Source));
+            }
+        }
+
+        private string _urlEvent;
+
+        public string UrlEvent
+        {
+            get => _urlEvent;
+            set
+            {
+                if (string.Equals(_urlEvent, value, StringComparison.Ordinal))
+                    return;
+
+                _urlEvent = value;
+                // OpenEvent reads UrlEvent when it runs, so it is re-raised along with it.
+                OnPropertyChanged(nameof(OpenEvent));
+                OnPropertyChanged(nameof(UrlEvent));
+            }
+        }
+
+        private bool _isEventLoaded;
+        public bool IsEventLoaded
+        {
+            get => _isEventLoaded;
+            set
+            {
+                if (_isEventLoaded == value)
+                    return;
+
+                _isEventLoaded = value;
+                OnPropertyChanged(nameof(IsEventLoaded));
+            }
+        }
+
+        public ICommand OpenEvent
+        {
+            get
+            {
+                return new RelayCommand(res =>
+                {
+                    if (string.IsNullOrEmpty(UrlEvent))
+                        return;
+
+                    // Only absolute http or https addresses reach Process.Start. Anything else,
+                    // such as a file path or another scheme, is ignored so the shell never
+                    // launches it.
+                    if (!Uri.TryCreate(UrlEvent, UriKind.Absolute, out var eventUri)
+                        || (eventUri.Scheme != Uri.UriSchemeHttp && eventUri.Scheme != Uri.UriSchemeHttps))
+                        return;
+
+                    // On .NET Framework this goes through the shell, which opens the page in the
+                    // default browser.
+                    Process.Start(new ProcessStartInfo(eventUri.AbsoluteUri));
+                });
+            }
+        }
+
+        public EventItemViewModel(string urlEvent, string fileUrl)
+        {
+            UrlEvent = urlEvent;
+            
+            var client = new WebClient();
+            client.DownloadDataCompleted += ImageDownloadComplete;
+            client.Credentials = new NetworkCredential("anonymous", "none");
+            // fileUrl must be a well-formed absolute URI, or new Uri throws before any download
+            // starts. The fixed credentials are sent only if the server asks for them.
+            client.DownloadDataAsync(new Uri(fileUrl));
+
+            IsEventLoaded = true;
+        }
+
+        private void ImageDownloadComplete(object sender, DownloadDataCompletedEventArgs e)
+        {
+            if (e.Error != null)
+                return;
+
+            if (e.Result == null || e.Result.Length == 0)
+            {
+                IsEventLoaded = false;
+                return;
+            }
+                
+            var converter = new ConvertImageHelper();
+            Source = converter.TryConvertImage(e.Result);
+
+            IsEventLoaded = false;
+        }
+    }
+}

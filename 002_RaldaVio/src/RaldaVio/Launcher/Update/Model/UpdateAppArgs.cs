@@ -1,0 +1,85 @@
+using System;
+using System.Text;
+using RaldaVio.Launcher.Update.Properties;
+
+namespace RaldaVio.Launcher.Update.Model
+{
+    [Serializable]
+    public class UpdateAppArgs
+    {
+        const string CHAR_SIPARATOR = "|";
+        public int RevisionArgs;
+        public string UninstallRegKey;
+        public string LauncherArchiveUrl;
+        public string LauncherDir;
+        public string LauncherName;
+        public string Version;
+        public string LogsDirName;
+        public string TempDirName;
+        public string PublisherName;
+        public string ProductName;
+        public string IconFileName;
+
+        public VersionObject GetVersionObject()
+        {
+            return new VersionObject(Version);
+        }
+        public string GetLauncherExeName()
+        {
+            return LauncherName + ".exe";
+        }
+
+        public override string ToString()
+        {
+            string result = string.Format("{0}{1}{2}{1}{3}{1}{4}{1}{5}{1}{6}{1}{7}{1}{8}{1}{9}{1}{10}{1}{11}",
+                RevisionArgs, CHAR_SIPARATOR, UninstallRegKey,LauncherArchiveUrl, LauncherDir, 
+                LauncherName, Version, LogsDirName, TempDirName, 
+                PublisherName, ProductName, IconFileName);
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(result));
+        }
+        public UpdateAppArgs FromString(string args)
+        {
+            var light = Encoding.UTF8.GetString(Convert.FromBase64String(args));
+            var massiv = light.Split(CHAR_SIPARATOR.ToCharArray());
+            if (massiv.Length == 0)
+                return null;
+            try
+            {
+                if (massiv.Length > 4)
+                {
+                    RevisionArgs = App.TryParseString(massiv[0]);
+                    UninstallRegKey = massiv[1];
+                    LauncherArchiveUrl = massiv[2];
+                    LauncherDir = massiv[3];
+                    LauncherName = massiv[4];
+                    Version = massiv[5];
+                    LogsDirName = massiv[6];
+                    TempDirName = massiv[7];
+                    PublisherName = massiv[8];
+                    ProductName = massiv[9];
+                    IconFileName = massiv.Length > 10 ? massiv[10] : massiv[8];
+                }
+                else
+                {
+                    RevisionArgs = 0;
+                    UninstallRegKey = string.Empty;
+                    LauncherArchiveUrl = massiv[2];
+                    LauncherDir = App.GetPathApp;
+                    LauncherName = "RaldaVio Launcher";
+                    Version = new VersionObject(2,App.TryParseString(massiv[1]),Settings.Default.Version,2).ToString();
+                    LogsDirName = "logs";
+                    TempDirName = "RaldaVio, Ltd.";
+                    PublisherName = "RaldaVio, Ltd.";
+                    ProductName = "RaldaVio Launcher";
+                    IconFileName = "DorranixIcon.ico";
+                }
+                return this;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Can`t serialise args.\n" + args + "\n" + ex?.Message);
+            }
+            return null;
+        }
+    }
+}

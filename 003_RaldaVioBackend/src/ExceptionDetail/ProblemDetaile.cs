@@ -1,0 +1,15 @@
+using System;
+
+namespace RaldaVio.Backend.ExceptionDetail
+{
+	/// <summary>
+	/// Serializable carrier for an error status code with a short title and description.
+	/// </summary>
+	[Serializable]
+	public class ProblemDetaile
+	{
+		public int Status { get; set; }
+		public string Title { get; set; }
+		public string Description { get; set; }
+	}
+}

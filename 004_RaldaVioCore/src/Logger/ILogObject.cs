@@ -1,0 +1,7 @@
+namespace RaldaVio.Core.Logger
+{
+    public interface ILogObject
+    {
+        string GetLog(bool isEncode = true);
+    }
+}
