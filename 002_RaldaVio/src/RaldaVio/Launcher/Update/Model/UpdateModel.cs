@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 
+using RaldaVio.Launcher.Models.UpdateApp;
 using RaldaVio.Launcher.Update.Properties;
 
 namespace RaldaVio.Launcher.Update.Model
