@@ -24,6 +24,7 @@ using RaldaVio.Launcher.ViewModels.Pages;
 using RaldaVio.Launcher.ViewModels.Pages.Profile;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.UpdateApp;
+using Debugger = RaldaVio.Core.Logger.Debugger;
 
 
 

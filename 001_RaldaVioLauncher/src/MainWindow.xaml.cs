@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 
 using RaldaVio.Core.Logger;
 using RaldaVio.Core.Helpers;
-using RaldaVio.Launcher.Models.Enums;
 
 namespace RaldaVio.Launcher
 {

@@ -26,7 +26,6 @@ namespace RaldaVio.Launcher.ViewModels
     using Newtonsoft.Json;
     using RaldaVio.Core.Helpers;
     using RaldaVio.Core.Logger;
-    using RaldaVio.Core.Utilities;
 
     /// <summary>
     /// Window-level state for the launcher: popups, page switching, ping, clock, version and avatar

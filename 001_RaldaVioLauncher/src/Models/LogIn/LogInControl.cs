@@ -10,7 +10,6 @@ using RaldaVio.Core.Logger;
 using RaldaVio.Launcher.Helpers;
 using RaldaVio.Launcher.Models.AlertMessage;
 using RaldaVio.Launcher.Models.PopUp;
-using RaldaVio.Launcher.Models.PopUp.Data;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRequestClient;
 using RaldaVio.Launcher.Models.WebRquestClient;

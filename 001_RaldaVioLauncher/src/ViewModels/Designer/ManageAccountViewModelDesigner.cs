@@ -1,6 +1,3 @@
-using RaldaVio.Launcher.Models.Pages.OpenSea;
-using RaldaVio.Launcher.Models.Pages.OpenSea.AssetsResponse;
-using RaldaVio.Launcher.Models.Pages.OpenSea.CollectionsResponse;
 using RaldaVio.Launcher.ViewModels.Pages;
 using RaldaVio.Launcher.ViewModels.Pages.OpenSea;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using NethereumManage;
 using Newtonsoft.Json;
 using RaldaVio.Backend.Launcher.Login;
 using RaldaVio.Backend.Login;
@@ -14,6 +13,7 @@ using RaldaVio.Launcher.ViewModels.Pages.Profile;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using AlertMessage = RaldaVio.Launcher.Models.AlertMessage;
 
 namespace RaldaVio.Launcher.ViewModels.Pages
 {

@@ -7,7 +7,6 @@ using System.Runtime.Remoting.Metadata;
 using RaldaVio.Launcher;
 using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.User;
-using RaldaVio.Launcher.Services;
 
 namespace RaldaVio.Launcher.ViewModels.Pages
 {
@@ -94,7 +93,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         {
         }
 
-        public void OnPropertyChanged(string name)
+        public void OnPropertyChanged([CallerMemberName] string name = null)
         {
             PropertyChanged(this, new PropertyChangedEventArgs(name));
         }

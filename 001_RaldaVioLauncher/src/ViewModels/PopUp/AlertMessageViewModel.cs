@@ -265,12 +265,6 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
         #region methods
         public override void ShowPopUp(object args = null)
         {
-            // Nothing is shown when the view is closed and EnabledStatus is NONE.
-            if (!IsOpenView && EnabledStatus == PopUpType.NONE)
-            {
-                return;
-            }
-
             base.ShowPopUp(args);
 
             // With no args, a default "Info" message at LOG level is shown and the countdown is
@@ -282,7 +276,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
             else
             {
                 // ShowMessage reads its argument's members, so args must be an AlertMessageArgs.
-                ShowMessage(args as AlertMessageArgs);
+                ShowMessage((AlertMessageArgs)args);
                 // DispatcherTimer ticks run on the same dispatcher, so the reset below finishes
                 // before the first tick.
                 _timer?.Start();

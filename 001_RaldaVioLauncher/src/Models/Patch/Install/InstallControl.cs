@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Windows;
 using RaldaVio.Core.Client;
-using RaldaVio.Core.Extensions;
 using RaldaVio.Core.Helpers;
 using RaldaVio.Core.Logger;
 using RaldaVio.Launcher.Helpers;

@@ -6,14 +6,12 @@ using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRquestClient;
-using RaldaVio.Launcher.Models.WebRquestClient.Extensions;
-using RaldaVio.Launcher.ViewModels.Pages.Components;
-using RaldaVio.Launcher.Views.Pages.Components.AvatarSelection;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using AlertMessage = RaldaVio.Launcher.Models.AlertMessage;
 
 
 namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection

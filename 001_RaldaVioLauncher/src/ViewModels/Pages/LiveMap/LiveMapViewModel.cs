@@ -13,10 +13,7 @@ using RaldaVio.Launcher.Models.LiveMap;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.ViewModels.Pages.LiveMap.World;
 using RaldaVio.Core.Logger;
-using RaldaVio.Core.Providers;
 using RaldaVio.Launcher.Properties;
-using RaldaVio.Launcher.Providers;
-using RaldaVio.Launcher.Views.Windows.GamePopups;
 using Application = System.Windows.Application;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap

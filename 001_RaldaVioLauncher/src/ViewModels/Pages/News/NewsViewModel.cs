@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using RaldaVio.Backend.Launcher.News;
-using RaldaVio.Launcher.Models.UpdateModels;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

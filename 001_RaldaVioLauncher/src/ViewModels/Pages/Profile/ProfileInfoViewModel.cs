@@ -11,6 +11,7 @@ using RaldaVio.Launcher.Models.ConnectStatus;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRquestClient;
+using AlertMessage = RaldaVio.Launcher.Models.AlertMessage;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.Profile
 {

@@ -4,6 +4,7 @@ using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.Nethereum;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
+using AlertMessage = RaldaVio.Launcher.Models.AlertMessage;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.Profile
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using RaldaVio.Core.Logger;
 using RaldaVio.Launcher.Models.MainPage.Account;
+using AlertMessage = RaldaVio.Launcher.Models.AlertMessage;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.Sign
 {

@@ -9,16 +9,11 @@ using RaldaVio.Backend.SerializeObject;
 using RaldaVio.Launcher.Helpers;
 using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.User;
-using RaldaVio.Core.Extensions;
 using RaldaVio.Core.Logger;
-using RaldaVio.Core.Pages.Browser;
 using System;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using RaldaVio.Core.Exceptions;
-using RaldaVio.Core.Providers;
-using RaldaVio.Launcher.Providers;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap.World
 {
