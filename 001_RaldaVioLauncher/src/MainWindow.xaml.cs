@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 
 using RaldaVio.Core.Logger;
 using RaldaVio.Core.Helpers;
+using RaldaVio.Launcher.ViewModels;
 
 namespace RaldaVio.Launcher
 {
@@ -37,6 +38,18 @@ namespace RaldaVio.Launcher
             hwndSource.AddHook(WindowProc);
 
             App.GenerateResizerForWindow(this);
+
+            ((MainWindowViewModel)DataContext).PageLoaded.Execute(null);
+        }
+
+        private void PagesFrame_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((MainWindowViewModel)DataContext).PagesContainer.PageLoaded.Execute(PagesFrame);
+        }
+
+        private void LoadVideo_MediaFailed(object sender, ExceptionRoutedEventArgs e)
+        {
+            ((MainWindowViewModel)DataContext).FailedLoadAnimation.Execute(null);
         }
 
         /// <summary>

@@ -89,6 +89,8 @@ namespace RaldaVio.Launcher.Helpers
         {
             if (FileSize <= 0)
             {
+                // The size request fails in the constructor, before any handler is attached.
+                OnError?.Invoke(new Exception($"Couldn't get the size of [{_uri}]!"));
                 return;
             }
 

@@ -62,7 +62,16 @@ namespace RaldaVio.Launcher.Helpers
 
             _zip.ExtractProgress += Zip_ExtractProgress;
             _zip.ZipError += Zip_ZipError;
-            _zip.ExtractAll(outputFolder, ExtractExistingFileAction.OverwriteSilently);
+            try
+            {
+                _zip.ExtractAll(outputFolder, ExtractExistingFileAction.OverwriteSilently);
+            }
+            catch (Exception exception)
+            {
+                // ZipError is raised only while saving; an extraction error is thrown.
+                exception?.GetLog("Error decompress archive!");
+                Zip_ZipError(null, null);
+            }
         }
 
         private void Zip_ZipError(object sender, ZipErrorEventArgs e)

@@ -1,6 +1,8 @@
 using System.CodeDom.Compiler;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
+using RaldaVio.Launcher.ViewModels.Pages;
 
 namespace RaldaVio.Launcher.Views
 {
@@ -9,12 +11,19 @@ namespace RaldaVio.Launcher.Views
     /// </summary>
     public partial class MainPageView : Page
     {
-        /// <summary>
-        /// The page has no code-behind logic; all content comes from XAML.
-        /// </summary>
         public MainPageView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The account area's Frame goes to its view model once; it keeps its content when the
+        /// page is shown again.
+        /// </summary>
+        private void AccountFrame_Loaded(object sender, RoutedEventArgs e)
+        {
+            AccountFrame.Loaded -= AccountFrame_Loaded;
+            ((MainPageViewModel)DataContext).AccountViewModel.PageLoaded.Execute(AccountFrame);
         }
     }
 }

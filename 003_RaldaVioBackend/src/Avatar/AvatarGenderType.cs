@@ -9,6 +9,7 @@ namespace RaldaVio.Backend.Avatar
 		/// <summary>
 		/// Flag bits start at 2, so 0 means no gender and values can be OR-combined.
 		/// </summary>
+		NONE	= 0,
 		FEMALE	= (1 << 1),//2
 		MALE	= (1 << 2),//4
 		OTHER	= (1 << 3),//8

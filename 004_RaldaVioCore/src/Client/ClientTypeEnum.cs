@@ -13,7 +13,9 @@ namespace RaldaVio.Core.Client
     [Flags, Serializable]
     public enum LaunchModeType : int
     {
+        STANDART = 1,
         MODE_VR = 2,
         MODE_2D = 4,
+        PUBLIC_TEST = 8,
     }
 }

@@ -20,7 +20,7 @@ namespace RaldaVio.Launcher.Models.Avatar
             _onComplete = onComplete;
             switch (avatarType)
             {
-                case AvatarType.USUAL:
+                case AvatarType.DORRANIX:
                     {
                         // Bundled image, and the callback runs synchronously. The id must be
                         // 0..11, or the dictionary lookup throws KeyNotFoundException.
@@ -28,8 +28,8 @@ namespace RaldaVio.Launcher.Models.Avatar
                         onComplete?.Invoke(bitmapImage);
                     }
                     break;
-                case AvatarType.MEGAVERSE:
-                case AvatarType.FULL_BODY:
+                case AvatarType.CUSTOM:
+                case AvatarType.BLOCKCHAIN:
                     {
                         // Server image, and the callback runs later from DownloadDataCompleted.
                         LoadPreview(id);

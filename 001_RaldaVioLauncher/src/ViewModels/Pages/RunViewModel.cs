@@ -409,7 +409,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             _patchControl?.StartPatchClient(GetClient(clientType));
         }
 
-        private void StartRunClient(ClientType clientType = ClientType.VR, LaunchModeType launchMode = LaunchModeType.NORMAL)
+        private void StartRunClient(ClientType clientType = ClientType.VR, LaunchModeType launchMode = LaunchModeType.STANDART)
         {
             // Running requires sign-in as the given type, not just any signed-in user.
             if (!IsSignInAs(SignInType.DORRANIX))

@@ -18,6 +18,8 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 		public PatchNotesViewModel()
 		{
 			App.OnRemoteConfigLoaded += RemoteConfigLoaded;
+			// A local config is loaded before the window (and this popup) exists.
+			if (App.IsLoadedConfig) RemoteConfigLoaded();
 		}
 
 		private RichTextBox _patchNotesText;

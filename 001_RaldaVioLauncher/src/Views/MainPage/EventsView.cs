@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using RaldaVio.Launcher.ViewModels.Evemts;
 
 namespace RaldaVio.Launcher.Views.MainPage
 {
@@ -10,6 +11,8 @@ namespace RaldaVio.Launcher.Views.MainPage
         public EventsView()
         {
             InitializeComponent();
+            // EventViewModel.Loaded takes the view itself to reach EventScroll.
+            Loaded += (sender, e) => (DataContext as EventViewModel)?.Loaded.Execute(this);
         }
     }
 }

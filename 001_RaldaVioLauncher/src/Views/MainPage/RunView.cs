@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using RaldaVio.Launcher.ViewModels.Pages;
 
 namespace RaldaVio.Launcher.Views.MainPage
 {
@@ -10,6 +11,9 @@ namespace RaldaVio.Launcher.Views.MainPage
         public RunView()
         {
             InitializeComponent();
+            // MainPageView sets the DataContext; the run buttons follow the sign-in each time the
+            // panel loads.
+            Loaded += (sender, e) => (DataContext as RunViewModel)?.PageLoaded.Execute(this);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System.CodeDom.Compiler;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Markup;
+using RaldaVio.Launcher.ViewModels.PopUp;
 
 namespace RaldaVio.Launcher.Views.PopUp
 {
@@ -9,12 +12,27 @@ namespace RaldaVio.Launcher.Views.PopUp
     /// </summary>
     public partial class AlertMessageView : UserControl
     {
-        /// <summary>
-        /// This only builds the popup's XAML content; it has no behaviour of its own.
-        /// </summary>
         public AlertMessageView()
         {
             InitializeComponent();
+        }
+
+        private void AlertMessageView_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((AlertMessageViewModel)DataContext).PageLoaded.Execute(null);
+        }
+
+        /// <summary>
+        /// The pointer over the alert holds its countdown; leaving restarts it.
+        /// </summary>
+        private void Alert_MouseEnter(object sender, MouseEventArgs e)
+        {
+            ((AlertMessageViewModel)DataContext).PointerEnter.Execute(null);
+        }
+
+        private void Alert_MouseLeave(object sender, MouseEventArgs e)
+        {
+            ((AlertMessageViewModel)DataContext).PointerExit.Execute(null);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using RaldaVio.Launcher.ViewModels.PopUp;
 
 namespace RaldaVio.Launcher.Views.PopUp
 {
@@ -10,6 +11,7 @@ namespace RaldaVio.Launcher.Views.PopUp
         public SelectPathView()
         {
             InitializeComponent();
+            Loaded += (sender, e) => (DataContext as SelectPathViewModel)?.PageLoaded.Execute(null);
         }
     }
 }

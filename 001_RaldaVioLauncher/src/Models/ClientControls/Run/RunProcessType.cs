@@ -12,6 +12,7 @@ namespace RaldaVio.Launcher.Models.ClientControls.Run
 		UPDATE_USER_INFO,
 		WAIT_PATCH,
 		IS_RUNNIG,
-		CLOSE
+		CLOSE,
+		WAIT_RUN
 	}
 }

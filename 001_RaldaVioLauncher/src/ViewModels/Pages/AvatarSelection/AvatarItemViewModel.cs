@@ -88,12 +88,12 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
         }
 
         /// <summary>
-        /// Placeholders while Info is null: Green, White, id -1, and fixed name and description
+        /// Placeholders while Info is null: the enums' empty values, id -1, and fixed name and description
         /// text.
         /// </summary>
-        public AvatarType GetAvatarType => Info?.Type ?? AvatarType.Green;
+        public AvatarType GetAvatarType => Info?.Type ?? default(AvatarType);
 
-        public AvatarGenderType GetGenderType => Info?.Gender ?? AvatarGenderType.White;
+        public AvatarGenderType GetGenderType => Info?.Gender ?? AvatarGenderType.NONE;
 
         public int GetId => Info?.Id ?? -1;
 

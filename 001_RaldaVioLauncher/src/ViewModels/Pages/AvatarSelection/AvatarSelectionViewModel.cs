@@ -209,13 +209,13 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                     _selectedAvatarType = _selectedAvatar.Type;
                     switch(_selectedAvatarType)
                     {
-                        case AvatarType.DORRANIX_AVATAR:
+                        case AvatarType.DORRANIX:
                             IsDorranixAvatarSelected = true;
                             break;
-                        case AvatarType.CUSTOM_AVATAR:
+                        case AvatarType.CUSTOM:
                             IsCustomAvatarSelected = true;
                             break;
-                        case AvatarType.BLOCKCHAIN_AVATAR:
+                        case AvatarType.BLOCKCHAIN:
                             IsBlockchainAvatarSelected = true;
                             break;
                     }
@@ -383,8 +383,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
             }
             // False while a request is pending. Built-in avatars need no request, so they count as
             // loaded at once.
-            IsCollectionLoaded = _selectedAvatarType == AvatarType.DORRANIX_AVATAR;
-            if (_selectedAvatarType == AvatarType.DORRANIX_AVATAR)
+            IsCollectionLoaded = _selectedAvatarType == AvatarType.DORRANIX;
+            if (_selectedAvatarType == AvatarType.DORRANIX)
             {
                 ClearSort();
                 return;
@@ -396,10 +396,10 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
             IsOtherAvatarSelected = false;
             
             var request = new WebRequestClient.CustomWebRequest();
-            var requestUrl = _selectedAvatarType == AvatarType.CUSTOM_AVATAR ? RequestUrlType.GetPublicAvatar : RequestUrlType.GetBlockchainAvatars;
+            var requestUrl = _selectedAvatarType == AvatarType.CUSTOM ? RequestUrlType.ASSET_BUNDLE_BY_TYPE : RequestUrlType.ASSET_BUNDLE_ALL_BLOCKCHAIN;
             var param = new List<KeyValuePair<string, string>>();
 
-            if (_selectedAvatarType == AvatarType.CUSTOM_AVATAR)
+            if (_selectedAvatarType == AvatarType.CUSTOM)
             {
                 // Asks for the user's non-public uploads of avatar bundle type. The blockchain
                 // request sends no query.
@@ -550,7 +550,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                 var info = new AvatarInfo()
                 {
                     Id = i,
-                    Type = AvatarType.DORRANIX_AVATAR,
+                    Type = AvatarType.DORRANIX,
                     UserId = string.Empty,
                     Gender = gender,
                     Name = "Dorranix Avatar",
@@ -584,7 +584,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
         public override void UserLogOut()
         {
             // Returns to the built-in tab with no pick, no details and no gender filter.
-            _selectedAvatarType = AvatarType.DORRANIX_AVATAR;
+            _selectedAvatarType = AvatarType.DORRANIX;
             _selectedAvatar = null;
             AvatarPreview = null;
             AvatarName = "Avatar Name";

@@ -218,6 +218,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                     // Each command step changes Scale by 0.1 and clamps it at MinZoom.
                     Scale -= 0.1f;
                     if (Scale <= MinZoom) { Scale = MinZoom; }
+                    ItemsZoom = ((Scale - MaxZoom) * -1 + MinZoom) * 2;
 
                     _mapConttrol?.UpdateZoom(Scale);
                 });
@@ -229,6 +230,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                     // Each step raises Scale by 0.1 and clamps it at MaxZoom.
                     Scale += 0.1f;
                     if (Scale >= MaxZoom) { Scale = MaxZoom; }
+                    ItemsZoom = ((Scale - MaxZoom) * -1 + MinZoom) * 2;
                     _mapConttrol?.UpdateZoom(Scale);
                 });
 

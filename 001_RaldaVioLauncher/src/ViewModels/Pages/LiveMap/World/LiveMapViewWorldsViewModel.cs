@@ -353,15 +353,14 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap.World
         {
             switch (worldType)
             {
-                case BaseWorldType.Big180:
-                case BaseWorldType.Big300:
-                case BaseWorldType.Broken:
+                case BaseWorldType.S:
+                case BaseWorldType.S_FE:
                     return "S";
-                case BaseWorldType.Big500:
-                case BaseWorldType.Medium:
+                case BaseWorldType.M:
+                case BaseWorldType.M_FE:
                     return "M";
-                case BaseWorldType.Big1000:
-                case BaseWorldType.Huge:
+                case BaseWorldType.XL:
+                case BaseWorldType.XL_FE:
                     return "XL";
                 default:
                     return "S";
@@ -370,7 +369,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap.World
         
         private string GetWorldIconName(BaseWorldType worldType)
         {
-            // The icon file name follows the size letter, so Big500 maps to WorldIcon_M.png. Only
+            // The icon file name follows the size letter, so M_FE maps to WorldIcon_M.png. Only
             // the S, M and XL images are needed.
             return $"pack://application:,,,/Images/Map/WorldIcon_{GetWorldSizeAlias(worldType)}.png";
         }
