@@ -39,5 +39,23 @@ namespace RaldaVio.Launcher.Properties {
                 return ((string)(this["LaunchConfiguration"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:5080/eth")]
+        public string EthereumNodeUrl {
+            get {
+                return ((string)(this["EthereumNodeUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0x00000000000000000000000000000000000c0be5")]
+        public string CubeTokenContract {
+            get {
+                return ((string)(this["CubeTokenContract"]));
+            }
+        }
     }
 }

@@ -492,7 +492,7 @@ namespace RaldaVio.Launcher.ViewModels
                 string ip = "203.0.113.10";
                 if (App.IsLoadedConfig == false)
                 {
-                    _canGetPing = false;
+                    return;
                 }
                 else
                 {
@@ -593,20 +593,16 @@ namespace RaldaVio.Launcher.ViewModels
         /// </summary>
         public override void UserLogIn()
         {
-            // Only a Steam sign-in switches the account buttons. The other sign-in types leave
-            // them as they were.
+            // An account sign-in switches the account buttons; a guest leaves them as they were.
             switch ( UserConfig.GetSignInType )
             {
-                case SignInType.STEAM:
+                case SignInType.DORRANIX_USER:
+                case SignInType.STEAM_USER:
                 {
                     IsEnableManageAcc = true;
                     IsEnableCreateAcc = false;
                     break;
                 }
-                case SignInType.OPEN_ID:
-                case SignInType.ORIGIN:
-                case SignInType.WAX:
-                    break;
             }
             LoadSelectedAvatarPreview();
             SwitchAccountPage(AccountPageType.PROFILE_INFO);

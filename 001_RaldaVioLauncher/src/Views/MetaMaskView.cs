@@ -1,20 +1,23 @@
-using System.CodeDom.Compiler;
+using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
+using RaldaVio.Launcher.ViewModels.Pages;
 
 namespace RaldaVio.Launcher.Views
 {
     /// <summary>
-    /// Interaction logic for MetaMaskView.xaml
+    /// Interaction logic for MetaMaskView.xaml: the wallet link of ProfileView and
+    /// ManageAccountView.
     /// </summary>
     public partial class MetaMaskView : UserControl
     {
-        /// <summary>
-        /// This view only loads its XAML; it has no code-behind logic.
-        /// </summary>
         public MetaMaskView()
         {
             InitializeComponent();
+        }
+
+        private void MetaMaskView_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((MetaMaskViewModel)DataContext).LoadPage.Execute(null);
         }
     }
 }

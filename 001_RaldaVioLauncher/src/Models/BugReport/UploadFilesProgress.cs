@@ -63,7 +63,7 @@ namespace RaldaVio.Launcher.Models.BugReport
             IsBusy = true;
             var reqParams2 = new List<KeyValuePair<string, string>>();
             reqParams2.Add(new KeyValuePair<string, string>("?IdOfBugReport=", _reportId.ToString()));
-            var fileStream = new FileStream(_uploadFiles[_currentFileIndex], FileMode.Open);
+            var fileStream = new FileStream(_uploadFiles[_currentFileIndex], FileMode.Open, FileAccess.Read);
             await UploadAsync(new Uri(RequestUrlHelper.Instance.GetUrlByRequestType(RequestUrlType.BUG_REPORT_ADD_FILE) + "?IdOfBugReport=" + _reportId.ToString()), fileStream);
         }
 

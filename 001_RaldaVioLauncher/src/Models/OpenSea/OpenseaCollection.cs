@@ -119,4 +119,24 @@ namespace RaldaVio.Launcher.Models.OpenSea
         public string image_url { get; set; }
         public int owned_asset_count { get; set; }
     }
+
+    [Serializable]
+    public class PaymentToken
+    {
+    }
+
+    [Serializable]
+    public class OpenSeaSellOrder
+    {
+    }
+
+    [Serializable]
+    public class OpenSeaOrder
+    {
+    }
+
+    [Serializable]
+    public class User
+    {
+    }
 }

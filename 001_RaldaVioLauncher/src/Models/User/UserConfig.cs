@@ -53,7 +53,7 @@ namespace RaldaVio.Launcher.Models.User
 
         public void DorranixUserLogIn(DorranixUserDTO userDTO, bool isSendEvent = true)
         {
-            SignInUserInfo = new SignedUserInfo(SignInType.DORRANIX, userDTO);
+            SignInUserInfo = new SignedUserInfo(SignInType.DORRANIX_USER, userDTO);
 
             if (isSendEvent)
             {
@@ -63,7 +63,8 @@ namespace RaldaVio.Launcher.Models.User
 
         public void GuestUserLogIn(GuestUserDTO userDTO)
         {
-            SignInUserInfo = new SignedUserInfo(SignInType.GUEST, userDTO);
+            SignInUserInfo = new SignedUserInfo(SignInType.DORRANIX_GUEST, userDTO);
+            OnLoggedIn?.Invoke();
         }
 
         public void UserLogOut(bool isSendEvent = true)

@@ -301,6 +301,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         public override void UnLoad()
         {
             base.UnLoad();
+            // A cancelled request raises no callback, so its flag is cleared here.
+            if (_bugReportRequest != null && _bugReportRequest.IsSending) IsSendBugReportRequest = false;
             _bugReportRequest?.Dispatch();
         }
 

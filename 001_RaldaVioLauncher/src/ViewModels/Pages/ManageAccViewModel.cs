@@ -229,6 +229,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             base.UnLoad();
             _changePassRequest?.Dispatch();
             _changeAccRequest?.Dispatch();
+            IsChangePassRequest = false;
+            IsChangeAccRequest = false;
         }
 
         #endregion
@@ -414,11 +416,13 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         private void OnDisconnectedMetaMask()
         {
             IsConnectedMetaMask = false;
+            OpenSeaCollectionControl?.DisconnectMetaMask();
         }
 
         private void OnConnectedMetaMask(string obj)
         {
             IsConnectedMetaMask = true;
+            OpenSeaCollectionControl?.ConnectMetaMask();
         }
         
         private void ValidateAndSaveAcc(object res)
@@ -460,7 +464,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
                 new List<KeyValuePair<string, string>>();
             header.Add(new KeyValuePair<string, string>("authorization", UserConfig.Token));
 
-            _changeAccRequest.CreateRequest(RequestUrlType.UPDATE_USER_INFO, WebRequestType.PUT, null,
+            _changeAccRequest.CreateRequest(RequestUrlType.MANAGE_ACC, WebRequestType.PUT, null,
                 header, user, ResponseForChangeAcc);
         }
 

@@ -176,7 +176,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
                 {
                     // Only a RALDAVIO sign-in can link a wallet. Other users get a warning and no
                     // browser opens.
-                    if (!UserConfig.Instance.UserSignInAs(SignInType.RALDAVIO))
+                    if (!UserConfig.Instance.UserSignInAs(SignInType.DORRANIX_USER))
                     {
                         MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs("Please Sign In as Dorranix user!", Models.AlertMessage.MessageLevelType.EXCEPTION));
                         return;
@@ -197,7 +197,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             {
                 return new RelayCommand((res) =>
                 {
-                    if (!UserConfig.Instance.UserSignInAs(SignInType.RALDAVIO))
+                    if (!UserConfig.Instance.UserSignInAs(SignInType.DORRANIX_USER))
                     {
                         MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs("Please Sign In as Dorranix user!", Models.AlertMessage.MessageLevelType.EXCEPTION));
                         return;

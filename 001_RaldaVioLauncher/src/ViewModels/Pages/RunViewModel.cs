@@ -412,7 +412,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         private void StartRunClient(ClientType clientType = ClientType.VR, LaunchModeType launchMode = LaunchModeType.STANDART)
         {
             // Running requires sign-in as the given type, not just any signed-in user.
-            if (!IsSignInAs(SignInType.DORRANIX))
+            if (!IsSignInAs(SignInType.DORRANIX_USER))
                 return;
 
             if (!IsCanRunClient(clientType))

@@ -18,7 +18,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 		public PatchNotesViewModel()
 		{
 			App.OnRemoteConfigLoaded += RemoteConfigLoaded;
-			// A local config is loaded before the window (and this popup) exists.
+			// A config loaded before this popup exists raises no event for it.
 			if (App.IsLoadedConfig) RemoteConfigLoaded();
 		}
 

@@ -1,20 +1,31 @@
-using System.CodeDom.Compiler;
+using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
+using RaldaVio.Launcher.ViewModels.Pages.OpenSea;
 
 namespace RaldaVio.Launcher.Views.OpenSea
 {
     /// <summary>
-    /// Interaction logic for OpenSeaCollectionView.xaml
+    /// Interaction logic for OpenSeaCollectionView.xaml. The waiting storyboard animates the dots
+    /// of both the collections strip and the assets panel.
     /// </summary>
     public partial class OpenSeaCollectionView : UserControl
     {
-        /// <summary>
-        /// The storyboard under CollectionView also animates dots that live inside AssetContent.
-        /// </summary>
         public OpenSeaCollectionView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// PageLoaded gets the collections strip.
+        /// </summary>
+        private void OpenSeaCollectionView_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((OpenSeaCollectionViewModel)DataContext).PageLoaded.Execute(CollectionView);
+        }
+
+        private void OpenSeaCollectionView_Unloaded(object sender, RoutedEventArgs e)
+        {
+            ((OpenSeaCollectionViewModel)DataContext).PageUnloaded.Execute(null);
         }
     }
 }

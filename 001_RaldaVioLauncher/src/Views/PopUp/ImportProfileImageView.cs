@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using RaldaVio.Launcher.Models.ImportImageProfile;
+using RaldaVio.Launcher.ViewModels.PopUp;
 
 namespace RaldaVio.Launcher.Views.PopUp
 {
@@ -10,6 +13,16 @@ namespace RaldaVio.Launcher.Views.PopUp
         public ImportProfileImageView()
         {
             InitializeComponent();
+        }
+
+        private void ImportProfileImageView_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((PopUpBase)DataContext).PageLoaded.Execute(new ZoomElements
+            {
+                ImageView = ImageView,
+                ContentView = ContentView,
+                ImagePreviewView = ImagePreviewView
+            });
         }
     }
 }

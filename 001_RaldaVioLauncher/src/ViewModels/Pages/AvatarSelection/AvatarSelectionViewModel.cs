@@ -301,7 +301,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                         return;
 
                     IsCanUseThisAvatarRequest = true;
-                    var request = new WebRequestClient.CustomWebRequest();
+                    var request = new Models.WebRequestClient.CustomWebRequest();
                     var url = _selectedAvatar.GetInfo();
                     // Query keys carry their own "?" or "&" prefix, as in CahngeAvatarType.
                     var param = new List<KeyValuePair<string, string>>
@@ -395,7 +395,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
             IsMaleAvatarSelected = false;
             IsOtherAvatarSelected = false;
             
-            var request = new WebRequestClient.CustomWebRequest();
+            var request = new Models.WebRequestClient.CustomWebRequest();
             var requestUrl = _selectedAvatarType == AvatarType.CUSTOM ? RequestUrlType.ASSET_BUNDLE_BY_TYPE : RequestUrlType.ASSET_BUNDLE_ALL_BLOCKCHAIN;
             var param = new List<KeyValuePair<string, string>>();
 

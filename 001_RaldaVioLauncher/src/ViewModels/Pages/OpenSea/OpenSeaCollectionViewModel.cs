@@ -171,6 +171,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.OpenSea
                 return;
 
             IsConnectedMetaMask = true;
+            Control.GetCollections();
+            IsCollectionLoaded = false;
         }
 
         public void DisconnectMetaMask()

@@ -233,7 +233,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
             {
                 // Only Dorranix sign-ins may change the profile image; other sign-in types get an
                 // alert instead.
-                if (!UserConfig.Instance.UserSignInAs(Backend.Login.SignInType.DORRANIX))
+                if (!UserConfig.Instance.UserSignInAs(Backend.Login.SignInType.DORRANIX_USER))
                 {
                     MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE,
                         new AlertMessageArgs("Please Sign In as Dorranix user!", AlertMessage.MessageLevelType.EXCEPTION));
@@ -247,7 +247,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
         {
             get => new RelayCommand(res =>
             {
-                if (!UserConfig.Instance.UserSignInAs(Backend.Login.SignInType.DORRANIX))
+                if (!UserConfig.Instance.UserSignInAs(Backend.Login.SignInType.DORRANIX_USER))
                 {
                     MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE,
                         new AlertMessageArgs("Please Sign In as Dorranix user!", AlertMessage.MessageLevelType.EXCEPTION));
@@ -295,9 +295,9 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
             if (lastPostionInVr == null)
                 return;
 
-            LocationX = lastPostionInVr.GetX();
-            LocationY = lastPostionInVr.GetY();
-            LocationZ = lastPostionInVr.GetZ();
+            LocationX = lastPostionInVr.GetX().ToString();
+            LocationY = lastPostionInVr.GetY().ToString();
+            LocationZ = lastPostionInVr.GetZ().ToString();
         }
 
         void TryLoadProfileImage()

@@ -66,6 +66,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Sign
         {
             base.UnLoad();
             _forgotPassRequest?.Dispatch();
+            IsForgotPassRequest = false;
         }
         
         #endregion

@@ -45,6 +45,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Sign
             base.UnLoad();
             _logInAsUserRequest?.Dispatch();
             _logInAsGuestRequest?.Dispatch();
+            IsLogInRequest = false;
+            IsLogInAsGuestRequest = false;
         }
 
         #endregion
