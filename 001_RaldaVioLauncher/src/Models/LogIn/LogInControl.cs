@@ -76,7 +76,7 @@ namespace RaldaVio.Launcher.Models.LogIn
                 }
 
                 CustomWebRequest vRequestItem = new CustomWebRequest();
-                vRequestItem.CreateRequest(type, login == null ? Models.WebRquestClient.WebRequestType.GET : Models.WebRquestClient.WebRequestType.POST, header: headers, data: data, responce: response);
+                vRequestItem.CreateRequest(type, Models.WebRquestClient.WebRequestType.POST, header: headers, data: data, responce: response);
                 return vRequestItem;
             }
             catch (Exception e)

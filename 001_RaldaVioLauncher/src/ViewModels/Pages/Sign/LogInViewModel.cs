@@ -49,6 +49,14 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Sign
             IsLogInAsGuestRequest = false;
         }
 
+        /// <summary>
+        /// The login page loads before the remote config, so the remembered sign-in waits for it.
+        /// </summary>
+        public override void RemoteConfigLoaded()
+        {
+            LoadPage.Execute(UserPass);
+        }
+
         #endregion
 
         #region - - - - - Requests - - - - -
@@ -150,6 +158,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Sign
             UserPass = (PasswordBox) res;
             IsRememberMeChecked = StorageDataHelper.IsRememberMe;
             if (IsRememberMeChecked == false) return;
+            if (!App.IsLoadedConfig) return;
             if (IsLogInRequest) return;
             IsLogInRequest = true;
             _logInAsUserRequest =
