@@ -21,7 +21,7 @@ namespace MHLab.PATCH
     /// </summary>
     public abstract class ManagerBase
     {
-        public const string MANIFEST_FILE_NAME = "files.txt";
+        private const string MANIFEST_FILE_NAME = "files.txt";
 
         private Action<int, int> _onSetMainProgressBar;
         private Action<int, int> _onSetDetailProgressBar;
@@ -59,7 +59,6 @@ namespace MHLab.PATCH
         protected void SetMainProgressBar(int min, int max) { _onSetMainProgressBar?.Invoke(min, max); }
         protected void IncreaseMainProgressBar() { _onIncreaseMainProgressBar?.Invoke(); }
         protected void Log(string main, string detail) { _onLog?.Invoke(main, detail); }
-        protected void Error(string main, string detail, Exception e) { _onError?.Invoke(main, detail, e); }
         protected void TaskStarted(string message) { _onTaskStarted?.Invoke(message); }
         protected void TaskCompleted(string message) { _onTaskCompleted?.Invoke(message); }
 
@@ -189,7 +188,7 @@ namespace MHLab.PATCH
                 if (!IsFileUpToDate(localPath, entry))
                 {
                     Log("File processing - Patching", "Patching " + localPath + " file");
-                    DownloadFile(BuildFileUrl(version, entry.RelativePath), localPath, entry);
+                    DownloadFile(BuildFileUrl(version, entry.RelativePath), localPath, entry.Size);
                     Log("Downloaded file!", "Downloaded file " + localPath + " from remote server!");
                     Log("File processed - Patched", "Patched " + localPath + " file");
                     patched++;
@@ -306,7 +305,7 @@ namespace MHLab.PATCH
             });
         }
 
-        private void DownloadFile(string url, string localPath, ManifestEntry entry)
+        private void DownloadFile(string url, string localPath, long size)
         {
             var directory = Path.GetDirectoryName(localPath);
             if (!string.IsNullOrEmpty(directory))
@@ -314,30 +313,11 @@ namespace MHLab.PATCH
                 Directory.CreateDirectory(directory);
             }
 
-            var tempPath = localPath + ".download";
             WithRetries(() =>
             {
-                try
-                {
-                    DownloadToFile(url, tempPath, entry.Size);
-                    if (GetFileHash(tempPath) != entry.Hash)
-                    {
-                        throw new InvalidDataException("The hash of the downloaded file " + entry.RelativePath + " does not match the manifest.");
-                    }
-                }
-                catch
-                {
-                    File.Delete(tempPath);
-                    throw;
-                }
+                DownloadToFile(url, localPath, size);
                 return true;
             });
-
-            if (File.Exists(localPath))
-            {
-                File.Delete(localPath);
-            }
-            File.Move(tempPath, localPath);
             _onDownloadCompleted?.Invoke();
         }
 

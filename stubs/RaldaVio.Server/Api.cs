@@ -59,10 +59,6 @@ namespace RaldaVio.Server
                 {
                     await Problem(e.Status, e.Title, e.Description).ExecuteAsync(ctx);
                 }
-                catch (JsonException e)
-                {
-                    await Problem(400, "Bad request", "The body is not the JSON expected: " + e.Message).ExecuteAsync(ctx);
-                }
             });
 
             // --- Identity: sign-in and accounts ---
@@ -99,7 +95,7 @@ namespace RaldaVio.Server
                     var signed = store.FindByToken(ctx.Request.Headers.Authorization);
                     if (signed == null)
                     {
-                        return Problem(401, "Unauthorized", "The token is missing, expired or unknown.");
+                        return Problem(401, "Unauthorized", "The token is missing or unknown.");
                     }
                     lock (store.Lock)
                     {
@@ -159,7 +155,10 @@ namespace RaldaVio.Server
                         return Problem(400, "No file", "The form has no image file.");
                     }
 
-                    var path = $"profiles/{account.User.Id}{Path.GetExtension(file.FileName)}";
+                    // The account keeps its picture's path, so a launcher that holds the old path gets the new picture.
+                    var path = string.IsNullOrEmpty(account.User.ProfileImageUrl)
+                        ? $"profiles/{account.User.Id}{Path.GetExtension(file.FileName)}"
+                        : account.User.ProfileImageUrl;
                     lock (store.Lock)
                     {
                         store.Uploads[path] = (Read(file), file.ContentType);
@@ -239,17 +238,6 @@ namespace RaldaVio.Server
             }));
 
             app.MapGet(identity + "/Account/GetUserAchievementDTO", Signed((ctx, account) => Task.FromResult(Json(account.Achievements))));
-
-            // A Vector3DTO body sets the last position; no body resets it.
-            app.MapPost(identity + "/Account/SetLastPositionInVR", Signed(async (ctx, account) =>
-            {
-                var position = await Body<Vector3DTO>(ctx.Request) ?? Vector3DTO.Zero;
-                lock (store.Lock)
-                {
-                    account.User.LastPositionInVR = position;
-                    return Json(account.User);
-                }
-            }));
 
             // Uploaded files first, then the data folder's http/files.
             app.MapGet(identity + "/Download/{**path}", (string path) =>
@@ -453,7 +441,7 @@ namespace RaldaVio.Server
                         collections.Add(item);
                     }
                 }
-                return Json(Page(collections, ctx.Request, collections.Count));
+                return Json(collections);
             });
 
             app.MapGet(openSea + "/assets", (HttpContext ctx) =>
@@ -465,9 +453,11 @@ namespace RaldaVio.Server
                 string owner = ctx.Request.Query["owner"];
                 string slug = ctx.Request.Query["collection"];
 
+                var limit = int.TryParse(ctx.Request.Query["limit"], out var value) && value > 0 ? value : 20;
+
                 var assets = new JArray((string.IsNullOrEmpty(owner) ? store.OpenSea["Assets"].Cast<JObject>() : OwnedAssets(store, owner))
-                    .Where(a => string.IsNullOrEmpty(slug) || (string)a["collection"]?["slug"] == slug));
-                return Json(new JObject { ["assets"] = Page(assets, ctx.Request, 20) });
+                    .Where(a => string.IsNullOrEmpty(slug) || (string)a["collection"]?["slug"] == slug).Take(limit));
+                return Json(new JObject { ["assets"] = assets });
             });
 
             // --- Ethereum node: eth_call of ERC-20 balanceOf(address) on the cube token ---
@@ -577,14 +567,6 @@ namespace RaldaVio.Server
         {
             return store.OpenSea["Assets"].Cast<JObject>()
                 .Where(a => string.Equals((string)a["owner"]?["address"], owner, StringComparison.OrdinalIgnoreCase));
-        }
-
-        /// <summary>The offset and limit query pairs of OpenSea's lists.</summary>
-        private static JArray Page(JArray items, HttpRequest request, int defaultLimit)
-        {
-            int.TryParse(request.Query["offset"], out var offset);
-            var limit = int.TryParse(request.Query["limit"], out var value) && value > 0 ? value : defaultLimit;
-            return new JArray(items.Skip(Math.Max(offset, 0)).Take(limit));
         }
     }
 }

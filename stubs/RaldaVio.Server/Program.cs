@@ -1,11 +1,9 @@
 // Stands in for the maker's servers, which cannot be had here: the FTP file server (ftp://127.0.0.1:2121/,
-// anonymous, read-only, over data/ftp), the web API of the config's APIConfig, the OpenSea service and the
+// anonymous, over data/ftp), the web API of the config's APIConfig, the OpenSea service and the
 // Ethereum node (http://127.0.0.1:5080/). Start: dotnet run --project stubs/RaldaVio.Server [--data DIR]
 using FubarDev.FtpServer;
 using FubarDev.FtpServer.AccountManagement.Anonymous;
-using FubarDev.FtpServer.Commands;
 using FubarDev.FtpServer.FileSystem.DotNet;
-using FubarDev.FtpServer.ServerCommands;
 using Newtonsoft.Json;
 using RaldaVio.Core.Config;
 using RaldaVio.Server;
@@ -18,7 +16,10 @@ var dataDir = Path.GetFullPath(builder.Configuration["data"]
 var ftpRoot = Path.Combine(dataDir, "ftp");
 var config = JsonConvert.DeserializeObject<AppConfig>(File.ReadAllText(Path.Combine(ftpRoot, "LauncherConfig.json")));
 
-Generator.Run(dataDir, config);
+// The programs it serves are built beside it, in this server's own configuration (bin/<configuration>/net48).
+var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+string Build(string project) => Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", project, "bin", configuration, "net48"));
+Generator.Run(dataDir, config, Build("001_RaldaVioLauncher"), Build("002_RaldaVio"), Build("stubs/RaldaVio.GameClient"));
 
 builder.WebHost.UseUrls("http://127.0.0.1:5080");
 builder.Services.AddFtpServer(ftp => ftp.UseDotNetFileSystem().EnableAnonymousAuthentication());
@@ -30,7 +31,6 @@ builder.Services.Configure<FtpServerOptions>(o =>
 builder.Services.Configure<DotNetFileSystemOptions>(o => o.RootPath = ftpRoot);
 // The launcher signs in as "anonymous" with the password "none", not a mail address.
 builder.Services.AddSingleton<IAnonymousPasswordValidator, NoValidation>();
-builder.Services.AddSingleton<IFtpCommandMiddleware, ReadOnlyFtp>();
 builder.Services.AddHostedService<FtpHost>();
 builder.Services.AddSingleton(new Store(Path.Combine(dataDir, "http")));
 
@@ -57,26 +57,5 @@ namespace RaldaVio.Server
         public Task StartAsync(CancellationToken cancellationToken) => _host.StartAsync(cancellationToken);
 
         public Task StopAsync(CancellationToken cancellationToken) => _host.StopAsync(cancellationToken);
-    }
-
-    /// <summary>Refuses every command that would change the data folder.</summary>
-    public class ReadOnlyFtp : IFtpCommandMiddleware
-    {
-        private static readonly HashSet<string> Writes = new(StringComparer.OrdinalIgnoreCase)
-        {
-            "STOR", "STOU", "APPE", "DELE", "RMD", "XRMD", "MKD", "XMKD", "RNFR", "RNTO", "SITE", "MFMT", "MFCT"
-        };
-
-        public Task InvokeAsync(FtpExecutionContext context, FtpCommandExecutionDelegate next)
-        {
-            if (!Writes.Contains(context.Command.Name))
-            {
-                return next(context);
-            }
-
-            return context.ServerCommandWriter
-                .WriteAsync(new SendResponseServerCommand(new FtpResponse(550, "This server is read-only.")), context.CommandAborted)
-                .AsTask();
-        }
     }
 }

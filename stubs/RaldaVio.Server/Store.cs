@@ -3,7 +3,6 @@
 // Everything is kept in memory, seeded from the data folder's http/*.json at start.
 using System.Globalization;
 using System.Numerics;
-using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -42,8 +41,8 @@ namespace RaldaVio.Server
     {
         private static readonly TimeSpan TokenLifetime = TimeSpan.FromDays(7);
 
-        // Tokens are signed with a key made at start, so they last as long as the process.
-        private readonly byte[] _tokenKey = RandomNumberGenerator.GetBytes(32);
+        // Each token issued, with its user's Id; a token stays valid while the store runs.
+        private readonly Dictionary<string, string> _tokens = new();
         private int _guests;
 
         public readonly object Lock = new();
@@ -101,8 +100,8 @@ namespace RaldaVio.Server
         }
 
         /// <summary>
-        /// Signs a JWT (HS256) whose payload has the claims DecodedToken reads, stores it on the user and
-        /// returns it.
+        /// Makes an unsigned JWT whose payload has the claims DecodedToken reads (the launcher reads only
+        /// the payload), keeps it, stores it on the user and returns it.
         /// </summary>
         public string IssueToken(DorranixUserDTO user)
         {
@@ -118,57 +117,23 @@ namespace RaldaVio.Server
                 exp = (int)now.Add(TokenLifetime).ToUnixTimeSeconds()
             };
 
-            var unsigned = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}")) + "." +
-                           Base64Url(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(claims)));
-            user.Token = unsigned + "." + Base64Url(Sign(unsigned));
+            user.Token = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"none\",\"typ\":\"JWT\"}")) + "." +
+                         Base64Url(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(claims))) + ".";
+            _tokens[user.Token] = user.Id;
             return user.Token;
         }
 
         /// <summary>
-        /// The account a token was issued to, or null when the token is missing, not signed here,
-        /// expired or its account is gone. The launcher sends the bare token; "Bearer " is accepted too.
+        /// The account a token was issued to (the launcher sends the bare token), or null when the store
+        /// did not issue it.
         /// </summary>
         public Account FindByToken(string authorization)
         {
-            var token = authorization?.Trim();
-            if (string.IsNullOrEmpty(token))
-            {
-                return null;
-            }
-            if (token.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
-            {
-                token = token.Substring(7).Trim();
-            }
-
-            var parts = token.Split('.');
-            if (parts.Length != 3)
-            {
-                return null;
-            }
-
-            var expected = Base64Url(Sign(parts[0] + "." + parts[1]));
-            if (!CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(expected), Encoding.ASCII.GetBytes(parts[2])))
-            {
-                return null;
-            }
-
-            var claims = new DorranixUserDTO { Token = token }.GetDecodedToken();
-            if (claims == null || claims.exp < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
-            {
-                return null;
-            }
-
             lock (Lock)
             {
-                return Accounts.FirstOrDefault(a => a.User.Id == claims.nameid);
-            }
-        }
-
-        private byte[] Sign(string text)
-        {
-            using (var hmac = new HMACSHA256(_tokenKey))
-            {
-                return hmac.ComputeHash(Encoding.ASCII.GetBytes(text));
+                return authorization != null && _tokens.TryGetValue(authorization, out var id)
+                    ? Accounts.FirstOrDefault(a => a.User.Id == id)
+                    : null;
             }
         }
 

@@ -6,8 +6,8 @@ namespace MHLab.PATCH.Settings
 {
     public static class SettingsManager
     {
-        public const string DEFAULT_VERSION_FILE_NAME = "version";
-        public const string DEFAULT_PROGRAM_FILES_DIRECTORY_TO_INSTALL = "MHLab";
+        private const string DEFAULT_VERSION_FILE_NAME = "version";
+        private const string DEFAULT_PROGRAM_FILES_DIRECTORY_TO_INSTALL = "MHLab";
 
         // Key of the local version file (Rijndael.Encrypt of the version). The stand-in server
         // encrypts with this same field.

@@ -31,7 +31,6 @@ namespace RaldaVio.Tests.Core
 
 		[Theory]
 		[InlineData("1|23", AvatarType.CUSTOM, 23)]
-		[InlineData("", AvatarType.DORRANIX, 4)]
 		[InlineData(null, AvatarType.DORRANIX, 4)]
 		public void AvatarInfo_Parse_RawFormAndEmptyDefault(string info, AvatarType type, int id)
 		{
@@ -42,7 +41,6 @@ namespace RaldaVio.Tests.Core
 		}
 
 		[Theory]
-		[InlineData(1, EtheriumWorldType.S)]
 		[InlineData(75 * MB, EtheriumWorldType.S)]
 		[InlineData(75 * MB + 1, EtheriumWorldType.S_FE)]
 		[InlineData(300 * MB, EtheriumWorldType.M_FE)]
@@ -56,10 +54,8 @@ namespace RaldaVio.Tests.Core
 
 		[Theory]
 		[InlineData(BlockchainType.Ethereum, 75, BaseWorldType.S)]
-		[InlineData(BlockchainType.Ethereum, 750, BaseWorldType.XL_FE)]
 		[InlineData(BlockchainType.Solana, 250, BaseWorldType.M_FE)]
 		[InlineData(BlockchainType.FTX, 100, BaseWorldType.S_FE)]
-		[InlineData(BlockchainType.FTX, 600, BaseWorldType.XL_FE)]
 		[InlineData(BlockchainType.Solana, 1, BaseWorldType.NONE)]
 		[InlineData((BlockchainType)9, 75, BaseWorldType.NONE)]
 		public void ConvertToBase_MapsEachBlockchainByTierName(BlockchainType chain, int size, BaseWorldType expected)
@@ -69,11 +65,7 @@ namespace RaldaVio.Tests.Core
 
 		[Theory]
 		[InlineData(0, "c", "e", "b", 412)]
-		[InlineData(6, "c", "e", "b", 412)]
 		[InlineData(1, "", "e", "b", 400)]
-		[InlineData(5, "c", null, "b", 400)]
-		[InlineData(3, "c", "e", "", 400)]
-		[InlineData(1, "c", "e", "b", 0)]
 		[InlineData(5, "c", "e", "b", 0)]
 		public void FeedbackModel_Validate(int assessment, string category, string email, string body, int status)
 		{

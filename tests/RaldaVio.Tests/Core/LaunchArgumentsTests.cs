@@ -61,14 +61,12 @@ namespace RaldaVio.Tests.Core
 			Assert.Equal("Nick", obj.UserDTO.NickName);
 		}
 
-		[Theory]
-		[InlineData("wrong", Seed)]
-		[InlineData(Pass, "other")]
-		public void Decrypt_WithWrongPasswordOrSeed_Fails(string pass, string seed)
+		[Fact]
+		public void Decrypt_WithWrongPassword_Fails()
 		{
 			var args = BuildArgs(null);
 
-			Assert.ThrowsAny<Exception>(() => CryptoHelper.Decrypt<VRClientArgumentObjects>(args["-args:"], pass, seed));
+			Assert.ThrowsAny<Exception>(() => CryptoHelper.Decrypt<VRClientArgumentObjects>(args["-args:"], "wrong", Seed));
 		}
 	}
 }

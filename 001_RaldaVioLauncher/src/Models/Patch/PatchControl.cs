@@ -246,9 +246,12 @@ namespace RaldaVio.Launcher.Models.Patch
 
         private void PatchProgressValue(PatchProcessType patchProcess, int progress = 0, string title = "", int min = 0, int max = 100)
         {
-            // COMPLETE frees the control (IsWorking becomes false). Listeners still receive
-            // COMPLETE in the event payload.
-            if (patchProcess == PatchProcessType.COMPLETE)
+            // COMPLETE, NEED_TO_CHECK and NEED_TO_INSTALL end a run and free the control
+            // (IsWorking becomes false), so the check or install they ask for can start. Listeners
+            // still receive them in the event payload.
+            if (patchProcess == PatchProcessType.COMPLETE
+                || patchProcess == PatchProcessType.NEED_TO_CHECK
+                || patchProcess == PatchProcessType.NEED_TO_INSTALL)
             {
                 ProcessType = PatchProcessType.NONE;
             }

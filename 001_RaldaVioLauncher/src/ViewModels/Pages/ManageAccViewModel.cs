@@ -399,6 +399,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             NickName.TextValue = UserConfig.Instance?.GetNickName;
             FirstName.TextValue = UserConfig.Instance?.GetFirstName;
             LastName.TextValue = UserConfig.Instance?.GetLastName;
+            // The page is kept between visits, and the user may have changed since.
+            IsConnectedMetaMask = MetaMask != null && MetaMask.IsConnectedMetaMask;
             ProfileInfo?.Init();
         }
 

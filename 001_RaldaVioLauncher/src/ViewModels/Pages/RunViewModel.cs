@@ -13,9 +13,11 @@ using RaldaVio.Launcher.Models.AlertMessage;
 using RaldaVio.Launcher.Models.Client;
 using RaldaVio.Launcher.Models.ClientControls.Run;
 using RaldaVio.Launcher.Models.Patch;
+using RaldaVio.Launcher.Models.Pages;
 using RaldaVio.Launcher.Models.Patch.Install;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
+using RaldaVio.Launcher.ViewModels.Pages.Settings;
 using RaldaVio.Launcher.ViewModels.PopUp;
 
 namespace RaldaVio.Launcher.ViewModels.Pages
@@ -554,6 +556,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages
                     _launcherStatus.SetProgressValue(progress.Progress);
                     break;
                 case InstallProcessType.COMPLETE:
+                    // The Options page's rows show the installed client's size and version.
+                    MainWindowViewModel.Instance?.PagesContainer?.GetViewModelOfPage<SettingsViewModel>(PageType.OPTIONS)?.PageLoaded.Execute(null);
                     // Re-read the need after each install. If nothing is left, leave installing
                     // mode. Otherwise install the next client that needs it, VR before PC.
                     IsNeedInstall = IsNeedInstallAnyClient;
@@ -590,7 +594,9 @@ namespace RaldaVio.Launcher.ViewModels.Pages
                     StartInstallClient(progress.Client);
                     break;
                 case PatchProcessType.NEED_TO_CHECK:
-                    StartCheckClients(progress.Client);
+                    // Started directly: a run waiting for this patch keeps the status PATCHING_CLIENT,
+                    // which StartCheckClients refuses.
+                    _patchControl?.StartPatchClient(GetClient(progress.Client));
                     break;
                 case PatchProcessType.SET_MIN_MAX:
                     _launcherStatus?.SetMinMax(progress.Min, progress.Max);

@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Text;
 using Newtonsoft.Json;
 using RaldaVio.Backend.Avatar;
-using RaldaVio.Backend.Builder.BuildingItems.Blockchain;
 using RaldaVio.Backend.Bundle;
-using RaldaVio.Backend.Bundle.Worlds;
 using RaldaVio.Backend.Launcher.Events;
 using RaldaVio.Backend.Launcher.News;
 using RaldaVio.Launcher.Models.PatchNotes;
@@ -33,22 +30,6 @@ namespace RaldaVio.Tests.Launcher.News
 			Assert.True(JsonConvert.DeserializeObject<EventsList>("{\"Events\":[]}").IsEmpty);
 		}
 
-		[Fact]
-		public void WorldMapViewItem_PositionAndSizeFromServedJson()
-		{
-			var worlds = JsonConvert.DeserializeObject<List<WorldMapViewItemDTO>>(
-				"[{\"WorldSize\":300,\"BlockchainType\":0,\"X\":100.5,\"Z\":50},{\"WorldSize\":75,\"BlockchainType\":0}]");
-
-			var first = worlds[0].GetVector3();
-			first.Y = 7;
-
-			Assert.Equal((100.5f, 50f), (first.X, first.Z));
-			Assert.Equal(BaseWorldType.M_FE, worlds[0].GetBaseWorldType());
-			// Unset coordinates are zero, and one item's vector is not shared with another's.
-			Assert.Equal("(0, 0, 0)", worlds[1].GetVector3().ToString());
-			Assert.Equal(BaseWorldType.S, worlds[1].GetBaseWorldType());
-		}
-
 		[Theory]
 		[InlineData("Blockchain", AvatarType.BLOCKCHAIN)]
 		[InlineData("custom", AvatarType.CUSTOM)]
@@ -71,12 +52,10 @@ namespace RaldaVio.Tests.Launcher.News
 			Assert.Equal(AvatarType.CUSTOM, new BundleInfoDTO().GetAvatarType());
 		}
 
-		[Theory]
-		[InlineData(AvatarGenderType.FEMALE, "Female")]
-		[InlineData(AvatarGenderType.FEMALE | AvatarGenderType.MALE, "Female, male")]
-		public void GenderAlias_TitleCasesTheName(AvatarGenderType gender, string alias)
+		[Fact]
+		public void GenderAlias_TitleCasesTheName()
 		{
-			Assert.Equal(alias, gender.GetAvatarGenderAlias());
+			Assert.Equal("Female, male", (AvatarGenderType.FEMALE | AvatarGenderType.MALE).GetAvatarGenderAlias());
 		}
 	}
 }

@@ -291,9 +291,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
 
         public void UpdateUserPosInVR()
         {
-            Vector3DTO lastPostionInVr = UserConfig.Instance?.LastPostionInVR;
-            if (lastPostionInVr == null)
-                return;
+            // A user with no position shows zeros, not the previous user's position.
+            Vector3DTO lastPostionInVr = UserConfig.Instance?.LastPostionInVR ?? new Vector3DTO();
 
             LocationX = lastPostionInVr.GetX().ToString();
             LocationY = lastPostionInVr.GetY().ToString();
@@ -302,6 +301,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
 
         void TryLoadProfileImage()
         {
+            // Cleared first, so a user with no picture does not keep the previous user's.
+            ProfileImage = null;
             string profileUrl = UserConfig.Instance?.GetProfileImageUrl;
             if (string.IsNullOrEmpty(profileUrl))
                 return;

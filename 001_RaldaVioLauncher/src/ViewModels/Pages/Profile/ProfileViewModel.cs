@@ -72,10 +72,11 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
 
         /// <summary>
         /// async void: exceptions from the balance call are not awaited by the caller. Nothing is
-        /// requested when no wallet is stored.
+        /// requested when no wallet is stored, and the balance shows 0.
         /// </summary>
         async void InitBalance()
         {
+            ProfileInfo.MoneyBalance = "0";
             if (string.IsNullOrEmpty(UserConfig.Instance.GetOpenSeaWallet))
                 return;
 

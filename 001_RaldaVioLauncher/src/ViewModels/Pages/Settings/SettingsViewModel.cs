@@ -67,10 +67,12 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Settings
         public ICommand ChangeClientsFolder => new RelayCommand(res =>
         {
             // The popup stores its own auto-update choice when shown, so it starts from the
-            // current setting.
+            // current setting, and opens at the clients folder in use.
             if (MainWindowViewModel.Instance?.SelectInstallPathPopUp != null)
             {
                 MainWindowViewModel.Instance.SelectInstallPathPopUp.IsAutoUpdate = StorageDataHelper.AutoUpdateClients;
+                MainWindowViewModel.Instance.SelectInstallPathPopUp.Path = StorageDataHelper.ClientsFolder;
+                MainWindowViewModel.Instance.SelectInstallPathPopUp.Folder = System.IO.Path.GetDirectoryName(StorageDataHelper.ClientsFolder);
             }
 
             MainWindowViewModel.Instance?.ShowPopUp(PopUpType.SELECT_PATH_FOR_INSTALL);
