@@ -4,6 +4,9 @@
 using FubarDev.FtpServer;
 using FubarDev.FtpServer.AccountManagement.Anonymous;
 using FubarDev.FtpServer.FileSystem.DotNet;
+using FubarDev.FtpServer.ServerCommandHandlers;
+using FubarDev.FtpServer.ServerCommands;
+using System.Net.Sockets;
 using Newtonsoft.Json;
 using RaldaVio.Core.Config;
 using RaldaVio.Server;
@@ -31,6 +34,8 @@ builder.Services.Configure<FtpServerOptions>(o =>
 builder.Services.Configure<DotNetFileSystemOptions>(o => o.RootPath = ftpRoot);
 // The launcher signs in as "anonymous" with the password "none", not a mail address.
 builder.Services.AddSingleton<IAnonymousPasswordValidator, NoValidation>();
+// Registered after AddFtpServer, so it replaces the library's handler for data transfers (see the class).
+builder.Services.AddScoped<IServerCommandHandler<DataConnectionServerCommand>, DataTransferThenReply>();
 builder.Services.AddHostedService<FtpHost>();
 builder.Services.AddSingleton(new Store(Path.Combine(dataDir, "http")));
 
@@ -57,5 +62,58 @@ namespace RaldaVio.Server
         public Task StartAsync(CancellationToken cancellationToken) => _host.StartAsync(cancellationToken);
 
         public Task StopAsync(CancellationToken cancellationToken) => _host.StopAsync(cancellationToken);
+    }
+
+    /// <summary>
+    /// The library's data transfer handler, except that the closing reply (226) waits until the client has closed
+    /// its end of the data connection. The library queues the 150 reply and starts the transfer at once, and no
+    /// option of it changes that, so for a small file the 150 and the 226 leave in one TCP segment; FtpWebRequest
+    /// (async, as under the launcher's WebClient) then ends the request before it hands out the data stream, and
+    /// the download comes back empty, without error.
+    /// </summary>
+    public class DataTransferThenReply : IServerCommandHandler<DataConnectionServerCommand>
+    {
+        private readonly DataConnectionServerCommandHandler _inner;
+
+        public DataTransferThenReply(
+            IFtpConnectionAccessor accessor,
+            TcpSocketClientAccessor control,
+            ILogger<DataConnectionServerCommandHandler> logger)
+        {
+            _inner = new DataConnectionServerCommandHandler(accessor, logger);
+
+            // Without this, Nagle holds the lone 226 until the client's delayed ACK of the 150 (about 40 ms).
+            if (control.TcpSocketClient != null)
+            {
+                control.TcpSocketClient.NoDelay = true;
+            }
+        }
+
+        public Task ExecuteAsync(DataConnectionServerCommand command, CancellationToken cancellationToken)
+        {
+            return _inner.ExecuteAsync(new DataConnectionServerCommand(async (dataConnection, ct) =>
+            {
+                var response = await command.DataConnectionDelegate(dataConnection, ct);
+                if (dataConnection.Stream is NetworkStream stream && response?.Code != 250)
+                {
+                    // End of data for the client, then wait (at most 5 s) for its close: it has read the 150 by then.
+                    stream.Socket.Shutdown(SocketShutdown.Send);
+                    using var wait = CancellationTokenSource.CreateLinkedTokenSource(ct);
+                    wait.CancelAfter(TimeSpan.FromSeconds(5));
+                    var buffer = new byte[256];
+                    try
+                    {
+                        while (await stream.ReadAsync(buffer, wait.Token) > 0)
+                        {
+                        }
+                    }
+                    catch (Exception ex) when (ex is OperationCanceledException or IOException)
+                    {
+                    }
+                }
+
+                return response;
+            }, command.Command), cancellationToken);
+        }
     }
 }
