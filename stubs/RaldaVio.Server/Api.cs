@@ -117,6 +117,7 @@ namespace RaldaVio.Server
                         return Problem(409, "Account exists", "An account with this user name or email already exists.");
                     }
 
+                    var id = Guid.NewGuid().ToString();
                     var account = new Account
                     {
                         Email = form.Email,
@@ -124,13 +125,14 @@ namespace RaldaVio.Server
                         Achievements = new(),
                         User = new DorranixUserDTO
                         {
-                            Id = Guid.NewGuid().ToString(),
+                            Id = id,
                             LongId = store.Accounts.Select(a => a.User.LongId).DefaultIfEmpty().Max() + 1,
                             UserName = form.UserName,
                             FirstName = form.FirstName,
                             LastName = form.LastName,
                             NickName = string.IsNullOrEmpty(form.NickName) ? form.UserName : form.NickName,
                             ModelAvatarUrl = string.Empty,
+                            ProfileImageUrl = $"profiles/{id}.png",
                             LastPositionInVR = Vector3DTO.Zero
                         }
                     };
@@ -155,14 +157,10 @@ namespace RaldaVio.Server
                         return Problem(400, "No file", "The form has no image file.");
                     }
 
-                    // The account keeps its picture's path, so a launcher that holds the old path gets the new picture.
-                    var path = string.IsNullOrEmpty(account.User.ProfileImageUrl)
-                        ? $"profiles/{account.User.Id}{Path.GetExtension(file.FileName)}"
-                        : account.User.ProfileImageUrl;
+                    // Every account has its picture's path from its creation, so the path a launcher holds gets the new picture.
                     lock (store.Lock)
                     {
-                        store.Uploads[path] = (Read(file), file.ContentType);
-                        account.User.ProfileImageUrl = path;
+                        store.Uploads[account.User.ProfileImageUrl] = (Read(file), file.ContentType);
                         return Json(account.User);
                     }
                 }
