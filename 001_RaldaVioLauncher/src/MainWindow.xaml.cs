@@ -61,14 +61,14 @@ namespace RaldaVio.Launcher
         {
             if (msg == ApiCodes.WM_SYSCOMMAND)
             {
-                if (wParam.ToInt32() == ApiCodes.SC_MINIMIZE)
+                if ((wParam.ToInt32() & 0xFFF0) == ApiCodes.SC_MINIMIZE)
                 {
                     Storyboard hideMeStoryboard = FindResource("hideMe") as Storyboard;
                     hideMeStoryboard.Begin(this);
 
                     handled = true;
                 }
-                else if (wParam.ToInt32() == ApiCodes.SC_RESTORE)
+                else if ((wParam.ToInt32() & 0xFFF0) == ApiCodes.SC_RESTORE)
                 {
                     Storyboard showMeStoryboard = FindResource("showMe") as Storyboard;
                     showMeStoryboard.Begin(this);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,7 +12,7 @@ namespace RaldaVio.Launcher.Helpers
         public Action<string, WatcherChangeTypes> OnFileChanged;
         
         private Dictionary<string, FileSystemWatcher> _fileWatchers;
-        private Dictionary<string, bool> _fileIsChanged;
+        private ConcurrentDictionary<string, bool> _fileIsChanged;
         
         private List<string> _filesForWatch = new List<string>()
         {
@@ -30,7 +31,7 @@ namespace RaldaVio.Launcher.Helpers
                 return;
 
             _fileWatchers = new Dictionary<string, FileSystemWatcher>();
-            _fileIsChanged = new Dictionary<string, bool>();
+            _fileIsChanged = new ConcurrentDictionary<string, bool>();
 
             foreach (var fileName in _filesForWatch)
             {
@@ -47,7 +48,7 @@ namespace RaldaVio.Launcher.Helpers
                 watcher.Deleted += FileWatcher_Deleted;
 
                 _fileWatchers.Add(fileName, watcher);
-                _fileIsChanged.Add(fileName, false);
+                _fileIsChanged.TryAdd(fileName, false);
             }
         }
 
@@ -96,7 +97,8 @@ namespace RaldaVio.Launcher.Helpers
 
         private void FileWatcher_Renamed(object sender, RenamedEventArgs e)
         {
-            FileChanged(e.Name, e.ChangeType);
+            // Renaming a watched file away leaves its old name as the watched one.
+            FileChanged(IsContainsFile(e.Name) ? e.Name : e.OldName, e.ChangeType);
         }
 
         private void FileChanged(string fileName, WatcherChangeTypes changeType)

@@ -100,7 +100,7 @@ namespace RaldaVio.Launcher.Helpers
             var speedCounter = 0;
             var retryCount = _retryCount;
 
-            using (var fileWriter = _fileWriter = new FileStream(_pathFileForSave, FileMode.OpenOrCreate, FileAccess.Write))
+            using (var fileWriter = _fileWriter = new FileStream(_pathFileForSave, FileMode.Create, FileAccess.Write))
             {
                 while (totalRead < FileSize)
                 {
@@ -145,6 +145,12 @@ namespace RaldaVio.Launcher.Helpers
                                         // reset try counter
                                         retryCount = _retryCount;
                                     }
+                                    else
+                                    {
+                                        // the server closed the data connection early: ask again from totalRead
+                                        retryCount--;
+                                        break;
+                                    }
 
                                     long elapsed = stopwatch.ElapsedMilliseconds;
 
@@ -162,7 +168,7 @@ namespace RaldaVio.Launcher.Helpers
                             }
                         }
                     }
-                    catch (WebException ex)
+                    catch (Exception ex) when (ex is WebException || ex is IOException)
                     {
                         retryCount--;
                         OnException?.Invoke(ex);

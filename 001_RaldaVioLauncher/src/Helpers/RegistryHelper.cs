@@ -9,13 +9,17 @@ namespace RaldaVio.Launcher.Helpers
         {
             CopyKey(parentKey, subKeyName, newSubKeyName);
             parentKey.DeleteSubKeyTree(subKeyName);
+            parentKey?.Close();
             return true;
         }
 
         public static bool CopyKey(RegistryKey parentKey, string keyNameToCopy, string newKeyName)
         {
-            RegistryKey destinationKey = parentKey.CreateSubKey(newKeyName);
-            RecurseCopyKey(parentKey.OpenSubKey(keyNameToCopy), destinationKey);
+            using (RegistryKey destinationKey = parentKey.CreateSubKey(newKeyName))
+            using (RegistryKey sourceKey = parentKey.OpenSubKey(keyNameToCopy))
+            {
+                RecurseCopyKey(sourceKey, destinationKey);
+            }
             return true;
         }
 
@@ -30,9 +34,11 @@ namespace RaldaVio.Launcher.Helpers
 
             foreach (string sourceSubKeyName in sourceKey.GetSubKeyNames())
             {
-                RegistryKey sourceSubKey = sourceKey.OpenSubKey(sourceSubKeyName);
-                RegistryKey destSubKey = destinationKey.CreateSubKey(sourceSubKeyName);
-                RecurseCopyKey(sourceSubKey, destSubKey);
+                using (RegistryKey sourceSubKey = sourceKey.OpenSubKey(sourceSubKeyName))
+                using (RegistryKey destSubKey = destinationKey.CreateSubKey(sourceSubKeyName))
+                {
+                    RecurseCopyKey(sourceSubKey, destSubKey);
+                }
             }
         }
 

@@ -50,7 +50,7 @@ namespace RaldaVio.Launcher.Helpers
 
                 try
                 {
-                    return (LogModeType)Enum.Parse(typeof(LogModeType), str);
+                    return (LogModeType)Enum.Parse(typeof(LogModeType), str, true);
                 }
                 catch (Exception)
                 {
@@ -76,7 +76,7 @@ namespace RaldaVio.Launcher.Helpers
                     continue;
                 }
 
-                if (string.Equals("-" + value, configurationItem))
+                if (string.Equals("-" + value.Trim(), configurationItem))
                 {
                     return true;
                 }

@@ -37,6 +37,7 @@ namespace RaldaVio.Launcher.Helpers
 			switch (_currentState)
 			{
 				case WindowState.Normal:
+					_isMaximized = false;
 					_windowRef.Height = _height;
 					_windowRef.Width = _width;
 					_windowRef.Top = _top;

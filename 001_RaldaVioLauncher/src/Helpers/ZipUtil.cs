@@ -70,6 +70,7 @@ namespace RaldaVio.Launcher.Helpers
             {
                 // ZipError is raised only while saving; an extraction error is thrown.
                 exception?.GetLog("Error decompress archive!");
+                _zip.Dispose();
                 Zip_ZipError(null, null);
             }
         }

@@ -500,9 +500,10 @@ namespace RaldaVio.Launcher.ViewModels
                 }
                 
                 if (_canGetPing == false) return;
-                CalculatePing(ip);
-                // Re-opened by PingCompletedCallback when the reply arrives.
+                // Re-opened by PingCompletedCallback when the reply arrives, or by CalculatePing
+                // when no ping is sent.
                 _canGetPing = false;
+                CalculatePing(ip);
             };
             timer.Interval = TimeSpan.FromSeconds(5);
             timer.Start();
@@ -539,6 +540,7 @@ namespace RaldaVio.Launcher.ViewModels
                 // On failure "----" is shown instead of a time.
                 PingForeground = Color.FromArgb(255, 107, 255, 205);
                 PingValue = "----";
+                _canGetPing = true;
                 Debugger.Log($"Error get ping from IP [{ip}]\n" + exception.Message);
             }
          }        // отправляем запрос, что бы получить пинг, а потом колбэк на загрузку
@@ -546,6 +548,8 @@ namespace RaldaVio.Launcher.ViewModels
         {
             // Re-opened even when the ping failed. On error the previous value stays on screen.
             _canGetPing = true;
+            (sender as Ping)?.Dispose();
+            (e.UserState as AutoResetEvent)?.Dispose();
             if (e.Error != null) return;
             DisplayReply(e.Reply);
         }       // колбек с вычислением пинга

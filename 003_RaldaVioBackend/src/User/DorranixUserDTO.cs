@@ -83,14 +83,14 @@ namespace RaldaVio.Backend.User
 
 		public virtual string GetLog(bool isEncode = true)
 		{
-			// The token is masked as "***" so it never appears in logs; LastPositionInVR must be
-			// non-null or ToString throws.
+			// The token is masked as "***" so it never appears in logs; an unset LastPositionInVR
+			// logs as empty.
 			string msg =
 				$"UDC \n[\nToken[{(string.IsNullOrEmpty(Token) ? string.Empty : "***")}]" +
 				$"\nLongId[{LongId.ToString()}]" +
 				$"\nOpenSeaWallet[{OpenSeaWallet}]" +
 				$"\nModelAvatarUrl[{ModelAvatarUrl}]" +
-				$"\nLastPositionInVR[{LastPositionInVR.ToString()}]" +
+				$"\nLastPositionInVR[{LastPositionInVR?.ToString()}]" +
 				$"\n]";
 
 			// When encoded, the message goes through SerialiseHelper.Encode and needs Decode to

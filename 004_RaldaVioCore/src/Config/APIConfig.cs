@@ -121,7 +121,7 @@ namespace RaldaVio.Core.Config
 
         public string GetLog(bool isEncode = true)
         {
-            var log = $"API : BlockchainAvatarsAPI[{GetBlockchainAvatarsAPI()}] IdentityAPI[{GetIdentityAPI()}] ParcelsAPI[{GetParcelsAPI()}] BundlesAPI[{GetBundlesAPI()}] BuilderAPI[{GetBuilderAPI()}] OpenSeaAPI[{OpenSeaAPI.GetLog(isEncode)}]";
+            var log = $"API : BlockchainAvatarsAPI[{GetBlockchainAvatarsAPI()}] IdentityAPI[{GetIdentityAPI()}] ParcelsAPI[{GetParcelsAPI()}] BundlesAPI[{GetBundlesAPI()}] BuilderAPI[{GetBuilderAPI()}] OpenSeaAPI[{OpenSeaAPI?.GetLog(isEncode)}]";
 
             return isEncode ? SerialiseHelper.Encode(log) : log;
         }
@@ -137,7 +137,7 @@ namespace RaldaVio.Core.Config
                 string.IsNullOrEmpty(ParcelsAPI) ||
                 string.IsNullOrEmpty(BundlesAPI) ||
                 string.IsNullOrEmpty(BuilderAPI) ||
-                !OpenSeaAPI.Validate())
+                OpenSeaAPI == null || !OpenSeaAPI.Validate())
                 return false;
 
             return true;

@@ -106,5 +106,15 @@ namespace RaldaVio.Tests.Core
 			Assert.Equal("So1", user.GetSolanaWalletFromToken());
 			Assert.Equal("0xAb", user.GetOpenSeaWalletFromToken());
 		}
+
+		[Fact]
+		public void DorranixUserDTO_GetLog_MasksTokenAndTakesAnUnsetPosition()
+		{
+			var log = new DorranixUserDTO { Token = "secret", LongId = 7 }.GetLog(false);
+
+			Assert.Contains("Token[***]", log);
+			Assert.DoesNotContain("secret", log);
+			Assert.Contains("LastPositionInVR[]", log);
+		}
 	}
 }

@@ -63,8 +63,17 @@ namespace RaldaVio.Launcher.Models.BugReport
             IsBusy = true;
             var reqParams2 = new List<KeyValuePair<string, string>>();
             reqParams2.Add(new KeyValuePair<string, string>("?IdOfBugReport=", _reportId.ToString()));
-            var fileStream = new FileStream(_uploadFiles[_currentFileIndex], FileMode.Open, FileAccess.Read);
-            await UploadAsync(new Uri(RequestUrlHelper.Instance.GetUrlByRequestType(RequestUrlType.BUG_REPORT_ADD_FILE) + "?IdOfBugReport=" + _reportId.ToString()), fileStream);
+            try
+            {
+                var fileStream = new FileStream(_uploadFiles[_currentFileIndex], FileMode.Open, FileAccess.Read);
+                await UploadAsync(new Uri(RequestUrlHelper.Instance.GetUrlByRequestType(RequestUrlType.BUG_REPORT_ADD_FILE) + "?IdOfBugReport=" + _reportId.ToString()), fileStream);
+            }
+            catch (Exception e)
+            {
+                // A missing or locked file, or a timed-out upload.
+                IsBusy = false;
+                EndUploadAction(UploadFileStatusType.ERROR, "Fail upload files!\n" + e.Message);
+            }
         }
 
         public async Task UploadAsync(Uri uri, Stream stream, CancellationToken cancelToken = default(CancellationToken))
@@ -105,12 +114,14 @@ namespace RaldaVio.Launcher.Models.BugReport
                         StartUploadAsync();
                     }
                     else {
+                        IsBusy = false;
                         EndUploadAction(UploadFileStatusType.FAIL_CONNECTION, "Fail upload files!\n" + j);
                     }
                 }
             }
             catch (HttpRequestException e)
             {
+                IsBusy = false;
                 EndUploadAction(UploadFileStatusType.ERROR, "Fail upload files!\n" + e.Message);
             }
         }

@@ -143,6 +143,7 @@ namespace RaldaVio.Launcher.Models.Client
 
             ProcessType = RunProcessType.IS_RUNNIG;
            
+            _gameProcess?.Dispose();
             _gameProcess = new Process();
             // Without this, Exited never fires and the launcher stays in the tray.
             _gameProcess.EnableRaisingEvents = true;
@@ -224,7 +225,8 @@ namespace RaldaVio.Launcher.Models.Client
 
             _fileWatcher.Changed += new FileSystemEventHandler((object sender, FileSystemEventArgs e) =>
             {
-                if (!e.Name.Equals(ClientInfo.PC_FSW_FILE_NAME))
+                // One write raises several events: only the first one closes the client.
+                if (!e.Name.Equals(ClientInfo.PC_FSW_FILE_NAME) || _runFromPCClient)
                 {
                     return;
                 }
@@ -348,6 +350,7 @@ namespace RaldaVio.Launcher.Models.Client
                 });
             }
 
+            _gameProcess?.Dispose();
             _gameProcess = null;
         }
     }

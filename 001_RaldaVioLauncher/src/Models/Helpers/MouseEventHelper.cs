@@ -17,12 +17,13 @@ namespace RaldaVio.Launcher.Models.Helpers
 				typeof(MouseEventHelper), new FrameworkPropertyMetadata(MouseUpCommandChanged));
 
 		/// <summary>
-		/// A handler is added on every change of the value, including changes after the first.
+		/// The handler is added once, however often the value changes.
 		/// </summary>
 		private static void MouseUpCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			// Only FrameworkElement targets are supported; other types throw on this cast.
 			var element = (FrameworkElement)d;
+			element.MouseUp -= element_MouseUp;
 			element.MouseUp += element_MouseUp;
 		}
 
@@ -32,7 +33,7 @@ namespace RaldaVio.Launcher.Models.Helpers
 			// The command is read at event time, so the most recently set value is the one that
 			// runs. CanExecute is not consulted.
 			var mouseUpCommand = GetMouseUpCommand(element);
-			mouseUpCommand.Execute(e);
+			mouseUpCommand?.Execute(e);
 		}
 
 		public static void SetMouseUpCommand(UIElement element, ICommand value)
@@ -57,6 +58,7 @@ namespace RaldaVio.Launcher.Models.Helpers
 		private static void MouseDownCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var element = (FrameworkElement)d;
+			element.MouseDown -= element_MouseDown;
 			element.MouseDown += element_MouseDown;
 		}
 
@@ -66,7 +68,7 @@ namespace RaldaVio.Launcher.Models.Helpers
 			var mouseDownCommand = GetMouseDownCommand(element);
 			// Runs only when the left button is down at the time of the event.
 			if (e.LeftButton == MouseButtonState.Pressed)
-				mouseDownCommand.Execute(e);
+				mouseDownCommand?.Execute(e);
 		}
 
 		public static void SetMouseDownCommand(UIElement element, ICommand value)

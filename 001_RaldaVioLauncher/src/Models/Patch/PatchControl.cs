@@ -357,6 +357,7 @@ namespace RaldaVio.Launcher.Models.Patch
                 }
                 RaldaVio.Launcher.ViewModels.MainWindowViewModel.Instance?.ShowPopUp(RaldaVio.Launcher.Models.PopUp.PopUpType.ALERT_MESSAGE, new RaldaVio.Launcher.Models.PopUp.AlertMessageArgs(main + "\n" + detail, AlertMessage.MessageLevelType.ERROR));
                 _checkUpdates?.Abort();
+                ProcessType = PatchProcessType.NONE;
             }));
         }
 

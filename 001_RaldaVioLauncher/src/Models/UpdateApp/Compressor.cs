@@ -26,7 +26,7 @@ namespace RaldaVio.Launcher.Models.UpdateApp
         {
             //Decompress file name
             byte[] bytes = new byte[sizeof(int)];
-            int Readed = zipStream.Read(bytes, 0, sizeof(int));
+            int Readed = ReadAll(zipStream, bytes);
             if (Readed < sizeof(int))
                 return false;
 
@@ -35,7 +35,7 @@ namespace RaldaVio.Launcher.Models.UpdateApp
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             for (int i = 0; i < iNameLen; i++)
             {
-                zipStream.Read(bytes, 0, sizeof(char));
+                ReadAll(zipStream, bytes);
                 char c = BitConverter.ToChar(bytes, 0);
                 sb.Append(c);
             }
@@ -47,11 +47,11 @@ namespace RaldaVio.Launcher.Models.UpdateApp
 
             //Decompress file content
             bytes = new byte[sizeof(int)];
-            zipStream.Read(bytes, 0, sizeof(int));
+            ReadAll(zipStream, bytes);
             int iFileLen = BitConverter.ToInt32(bytes, 0);
 
             bytes = new byte[iFileLen];
-            zipStream.Read(bytes, 0, bytes.Length);
+            ReadAll(zipStream, bytes);
 
             string sFilePath = Path.Combine(sDir, sFileName);
             if (!IsInsideDirectory(sDir, sFilePath))
@@ -78,6 +78,15 @@ namespace RaldaVio.Launcher.Models.UpdateApp
             }
 
             return true;
+        }
+
+        // GZipStream.Read may return fewer bytes than asked, at the end of an internal chunk.
+        private static int ReadAll(Stream stream, byte[] bytes)
+        {
+            int read = 0, count;
+            while (read < bytes.Length && (count = stream.Read(bytes, read, bytes.Length - read)) > 0)
+                read += count;
+            return read;
         }
 
         private static bool IsInsideDirectory(string sDir, string sFilePath)

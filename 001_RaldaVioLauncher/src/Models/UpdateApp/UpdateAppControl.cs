@@ -136,7 +136,8 @@ namespace RaldaVio.Launcher.Models.UpdateApp
                 return;
             }
 
-            if (_remoteVersionOfLauncher == 83)
+            // -1: the served version is unknown, so the launcher is not replaced.
+            if (_remoteVersionOfLauncher == App.CURRENT_VERSION || _remoteVersionOfLauncher < 0)
             {
                 return;
             }
@@ -224,6 +225,8 @@ namespace RaldaVio.Launcher.Models.UpdateApp
         private void OnUpdatedUpdateApp()
         {
             _updateApp.OnUpdated -= OnUpdatedUpdateApp;
+            // The update app just unpacked is the served one, whatever its version file said.
+            _remoteVersionOfUpdateApp = LocalVersionOfUpdateApp;
             OnUpdatedApp?.Invoke();
             UpdateVersionInRegistry();
             CheckUpdateLauncher();
@@ -251,7 +254,8 @@ namespace RaldaVio.Launcher.Models.UpdateApp
 
             try
             {
-                Debugger.Log(new StreamReader(error.Response.GetResponseStream()).ReadToEnd());
+                using (var reader = new StreamReader(error.Response.GetResponseStream()))
+                    Debugger.Log(reader.ReadToEnd());
             }
             catch (Exception e)
             {

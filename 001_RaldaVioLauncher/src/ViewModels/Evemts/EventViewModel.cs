@@ -50,6 +50,7 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
         public override void UnLoad()
         {
             base.UnLoad();
+            App.OnRemoteConfigLoaded -= RemoteConfigLoaded;
             App.OnWindowStateChanged -= WindowStateChanged;
             // Stops the rotation. The timer exists only after a successful download.
             _switchEventTimer?.Stop();
@@ -166,7 +167,15 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
         {
             if (e.Error != null) return;
             if (e.Result == null) return;
-            EventsList eventsList = JsonConvert.DeserializeObject<EventsList>(e.Result);
+            EventsList eventsList;
+            try
+            {
+                eventsList = JsonConvert.DeserializeObject<EventsList>(e.Result);
+            }
+            catch (JsonException)
+            {
+                return;
+            }
             if (eventsList == null || eventsList.IsEmpty == true)
             {
                 _isStartLoad = true;

@@ -91,6 +91,10 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             {
                 return new RelayCommand((res) =>
                 {
+                    if (_dynamicContentV != null)
+                    {
+                        _dynamicContentV.Navigated -= DynamicContentChanged;
+                    }
                     _dynamicContentV = res as Frame;
                     if (_dynamicContentV == null)
                     {

@@ -428,12 +428,14 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             // Stays true until EndUploadFiles clears it.
             IsSendBugReportRequest = true;
 
-            // A null reportData leaves _reportId at its previous value, which is -1 before any
-            // report has returned an id.
-            if (reportData != null)
+            // Without a returned id the files have no report to attach to, so the upload ends as
+            // an error and the form is kept.
+            if (reportData == null)
             {
-                _reportId = reportData.Id;
+                EndUploadFiles(new UploadFileStatus { StatusType = UploadFileStatusType.ERROR, Message = "Fail upload files!" });
+                return;
             }
+            _reportId = reportData.Id;
 
             // The upload gets the attached file list before Reload, which also reloads
             // AttachFiles. Swapping these two lines would hand the upload whatever

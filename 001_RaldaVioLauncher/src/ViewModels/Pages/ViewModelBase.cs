@@ -13,7 +13,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
     public class ViewModelBase : IModelView, INotifyPropertyChanged
     {
         [DllImport("KERNEL32.DLL", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
-        internal static extern bool SetProcessWorkingSetSize(IntPtr pProcess, int dwMinimumWorkingSetSize, int dwMaximumWorkingSetSize);
+        internal static extern bool SetProcessWorkingSetSize(IntPtr pProcess, IntPtr dwMinimumWorkingSetSize, IntPtr dwMaximumWorkingSetSize);
 
         //获取当前应用程序的进程句柄 
         [DllImport("KERNEL32.DLL", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
@@ -54,7 +54,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         {
             // Passing -1 for both sizes asks Windows to trim the working set as far as it can;
             // pages come back on demand.
-            SetProcessWorkingSetSize(GetCurrentProcess(), -1, -1);
+            SetProcessWorkingSetSize(GetCurrentProcess(), (IntPtr)(-1), (IntPtr)(-1));
         }
 
         public virtual void Show()

@@ -227,7 +227,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 		private void UploadImage()
 		{
 			// Blocks a second upload; the flag is cleared in TryUpload only after the PUT response
-			// arrives.
+			// arrives or the request fails.
 			if (IsUploadSendRequest) return;
 			IsUploadSendRequest = true;
 
@@ -271,13 +271,21 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 					fileContent.Headers.ContentType = new MediaTypeHeaderValue("image/" + format);
 					formData.Add(fileContent, "file", fileName);
 					
-					var result = await client.PutAsync(url, formData);
+					HttpResponseMessage result = null;
+					try
+					{
+						result = await client.PutAsync(url, formData);
+					}
+					catch (Exception e)
+					{
+						Debugger.Log("Error Upload Profile Image : " + e.Message);
+					}
 					Debugger.Log("Result Upload Profile Image \n[" + result + "\n]");
 
 					IsUploadSendRequest = false;
-					// Only 200 counts as success; any other status, other 2xx included, shows the
-					// error alert.
-					if (result.StatusCode == System.Net.HttpStatusCode.OK)
+					// Only 200 counts as success; any other status, other 2xx included, or no
+					// response at all shows the error alert.
+					if (result?.StatusCode == System.Net.HttpStatusCode.OK)
 					{
 						MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE,
 							new AlertMessageArgs("Success Upload Profile Image!",
@@ -286,7 +294,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 					}
 
 					MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE,
-						new AlertMessageArgs("Error Upload Profile Image! " + result.StatusCode.ToString(),
+						new AlertMessageArgs("Error Upload Profile Image! " + result?.StatusCode.ToString(),
 							Models.AlertMessage.MessageLevelType.ERROR));
 				}
 			}

@@ -22,16 +22,20 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 		}
 
 		private MainPopUpType _popUpType;
+		private System.Windows.Threading.DispatcherTimer _hideTimer;
 
 		#endregion
 
 		public override void ShowPopUp(object args = null)
 		{
-			PopUpType = args == null ? MainPopUpType.NONE : (MainPopUpType)args;
-			if (PopUpType == MainPopUpType.NONE) return;
+			var popUpType = args == null ? MainPopUpType.NONE : (MainPopUpType)args;
 			// If this type is already open, nothing happens and no second timer starts.
-			if (CheckOpenView(PopUpType)) return;
+			if (CheckOpenView(popUpType)) return;
+			PopUpType = popUpType;
+			if (PopUpType == MainPopUpType.NONE) return;
 			base.ShowPopUp(args);
+			// The previous notice's timer must not hide this one.
+			_hideTimer?.Stop();
 			
 			switch (PopUpType)
 			{
@@ -41,10 +45,10 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 					return;
 			}
 
-			var timer = new System.Windows.Threading.DispatcherTimer();
-			timer.Tick     += WaitHide;
-			timer.Interval =  TimeSpan.FromSeconds(5);
-			timer.Start();
+			_hideTimer = new System.Windows.Threading.DispatcherTimer();
+			_hideTimer.Tick     += WaitHide;
+			_hideTimer.Interval =  TimeSpan.FromSeconds(5);
+			_hideTimer.Start();
 		}
 
 		public void HidePopUp(MainPopUpType popUpType)

@@ -87,8 +87,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 		{
 			var timer = new DispatcherTimer();
 			timer.Tick     += HideView;
-			// Each Hide starts its own timer; a Show within 400 ms is still collapsed by the
-			// pending tick.
+			// Each Hide starts its own timer; a tick that finds the view shown again leaves it.
 			timer.Interval =  TimeSpan.FromMilliseconds(400);
 			timer.Start();
 			IsOpenView = false;
@@ -97,6 +96,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 		private void HideView (object sender, EventArgs e)
 		{
 			((DispatcherTimer)sender).Stop();
+			if (IsOpenView) return;
 			EnabledStatus = Visibility.Collapsed;
 		}
 

@@ -30,6 +30,9 @@ namespace RaldaVio.Tests.Launcher.Clients
 			Directory.CreateDirectory(Path.Combine(source, "sub"));
 			File.WriteAllText(Path.Combine(source, "launcher.txt"), "launcher");
 			File.WriteAllText(Path.Combine(source, "sub", "data.txt"), "data");
+			var big = new byte[1000000];
+			new Random(3).NextBytes(big);
+			File.WriteAllBytes(Path.Combine(source, "big.bin"), big);
 
 			var archive = Path.Combine(_root, "update.dorranix");
 			var target = Path.Combine(_root, "out");
@@ -42,7 +45,8 @@ namespace RaldaVio.Tests.Launcher.Clients
 			compressor.DecompressToDirectory(archive, target, names.Add);
 
 			Assert.Equal(1, decompressed);
-			Assert.Equal(2, names.Count);
+			Assert.Equal(3, names.Count);
+			Assert.Equal(big, File.ReadAllBytes(Path.Combine(target, "big.bin")));
 			Assert.Equal("launcher", File.ReadAllText(Path.Combine(target, "launcher.txt")));
 			Assert.Equal("data", File.ReadAllText(Path.Combine(target, "sub", "data.txt")));
 		}

@@ -43,6 +43,7 @@ namespace RaldaVio.Tests.Launcher.Clients
 			helper.OnProgress += (speed, received, total, percent) => lastPercent = percent;
 			helper.OnCompleted += (received, total) => { completedBytes = received; finished.Set(); };
 			helper.OnError += e => { error = e; finished.Set(); };
+			File.WriteAllBytes(save, new byte[_archive.Length * 2]);
 
 			Assert.Equal(_archive.Length, helper.FileSize);
 			helper.TryDwonload();
@@ -52,6 +53,25 @@ namespace RaldaVio.Tests.Launcher.Clients
 			Assert.Equal(_archive.Length, completedBytes);
 			Assert.Equal(100, lastPercent);
 			Assert.Equal(_archive, File.ReadAllBytes(save));
+		}
+
+		[Fact]
+		public void TryDwonload_ServerNeverSendsTheWholeFile_RaisesError()
+		{
+			var save = Path.Combine(_root, "Client_VR.dorranix");
+			var helper = new FtpDownloadHelper(new Uri($"ftp://127.0.0.1:{_server.Port}/VR/Archive/1.0.0.0.dorranix"), save);
+			var finished = new ManualResetEventSlim();
+			var completed = false;
+			Exception error = null;
+			helper.OnCompleted += (received, total) => { completed = true; finished.Set(); };
+			helper.OnError += e => { error = e; finished.Set(); };
+			_server.TransfersEndAt = 40000;
+
+			helper.TryDwonload();
+
+			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
+			Assert.NotNull(error);
+			Assert.False(completed);
 		}
 
 		[Fact]
@@ -90,6 +110,9 @@ namespace RaldaVio.Tests.Launcher.Clients
 			}
 
 			public int Port { get; }
+
+			// When set, each RETR stops sending at this byte of the file and closes its data connection.
+			public int TransfersEndAt;
 
 			public void Dispose()
 			{
@@ -164,9 +187,10 @@ namespace RaldaVio.Tests.Launcher.Clients
 										break;
 									}
 									writer.WriteLine("150 opening data connection");
+									var end = TransfersEndAt > 0 ? Math.Max(TransfersEndAt, (int)offset) : file.Length;
 									using (var dataClient = data.AcceptTcpClient())
 									{
-										dataClient.GetStream().Write(file, (int)offset, file.Length - (int)offset);
+										dataClient.GetStream().Write(file, (int)offset, end - (int)offset);
 									}
 									data.Stop();
 									data = null;

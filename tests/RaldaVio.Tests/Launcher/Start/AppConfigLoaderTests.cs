@@ -3,6 +3,8 @@ using System.IO;
 using System.Threading;
 using RaldaVio.Core.Config;
 using RaldaVio.Core.Helpers;
+using RaldaVio.Launcher.Helpers;
+using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.Config;
 using RaldaVio.Launcher.Properties;
 using Xunit;
@@ -64,6 +66,18 @@ namespace RaldaVio.Tests.Launcher.Start
 			File.Delete(LocalConfigPath);
 
 			Assert.Null(LoadWithLocalConfiguration());
+		}
+
+		[Fact]
+		public void SettingsHelper_ReadsEveryListedOptionAndTheLogMode()
+		{
+			Settings.Default["LaunchConfiguration"] = "-l_c -u";
+			Settings.Default["LogMode"] = "INFO";
+
+			Assert.True(SettingsHelper.IsUseLocalConfig);
+			Assert.False(SettingsHelper.IsNeedUpdateLauncher);
+			Assert.True(SettingsHelper.IsNeedPatchClients);
+			Assert.Equal(LogModeType.INFO, SettingsHelper.GetLogMode);
 		}
 	}
 }

@@ -93,9 +93,11 @@ namespace RaldaVio.Launcher.Models.Patch.Install
 
         private void GetVersion_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
+            (sender as WebClient)?.Dispose();
             if (e.Error != null)
             {
                 ExceptionHelper.GetLog(e.Error, "Can`t load version from remote server for [" + CurrentClient.ToString() + "] client.");
+                DownloadFileError(e.Error);
                 return;
             }
 
@@ -128,6 +130,7 @@ namespace RaldaVio.Launcher.Models.Patch.Install
                              "[\n" + exception.InnerException + "\n" +
                              "]\n");
 
+                ProcessType = InstallProcessType.NONE;
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs($"Error download archive client {CurrentClient.ToString()}\n" +
@@ -159,6 +162,7 @@ namespace RaldaVio.Launcher.Models.Patch.Install
                          "[\n" + error.InnerException + "\n" +
                          "]\n");
 
+            ProcessType = InstallProcessType.NONE;
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs($"Error download archive client {CurrentClient.ToString()}\n" +
@@ -192,7 +196,7 @@ namespace RaldaVio.Launcher.Models.Patch.Install
         private void DownloadFileProgress(int speed, long byteReceived, long allBytes, int percent)
         {
             string p = "0";
-            if(percent < 9)
+            if(percent < 10)
             {
                 p = " " + percent.ToString() + " %";
             }
@@ -221,6 +225,7 @@ namespace RaldaVio.Launcher.Models.Patch.Install
 
         private void DecompressError(string obj)
         {
+            ProcessType = InstallProcessType.NONE;
             Application.Current?.Dispatcher?.BeginInvoke(new Action(() =>
             {
                 MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs(obj, MessageLevelType.ERROR));
@@ -232,7 +237,7 @@ namespace RaldaVio.Launcher.Models.Patch.Install
             FileInfo file = new FileInfo(fileName);
             
             string p = "0";
-            if(detailProgress < 9)
+            if(detailProgress < 10)
             {
                 p = "  " + detailProgress.ToString() + "%";
             }

@@ -314,7 +314,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                     };
 
                     request.CreateRequest(RequestUrlType.CHANGE_SELECTED_AVATAR, WebRequestType.POST, param, header, null
-                    , ChangeSelectedAvatarDone
+                    , state => ChangeSelectedAvatarDone(state, url)
                     , null);
                 });
             }
@@ -333,7 +333,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                 var info = UserConfig.Instance.GetSelectedAvatarInfo;
                 foreach (var item in AvatarContainer)
                 {
-                    if (info != null && item.GetId == info.Id)
+                    if (info != null && item.GetId == info.Id && item.GetAvatarType == info.Type)
                         item.IsUsed = true;
                     else
                         item.IsUsed = false;
@@ -431,8 +431,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                     {
                         foreach (var item in bundle)
                         {
-                            // Skips any id already in the container, including the built-in ids,
-                            // and any bundle that is not an avatar.
+                            // Skips any id already fetched into the container, and any bundle that
+                            // is not an avatar.
                             if (IsHaveItem(item.Id))
                                 continue;
                             if (item.ContentType != BundleObjectType.AVATAR)
@@ -463,19 +463,19 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
 
             foreach (var item in AvatarContainer)
             {
-                if (item.GetId == id)
+                if (item.GetId == id && item.GetAvatarType != AvatarType.DORRANIX)
                     return true;
             }
             return false;
         }
-        public void ChangeSelectedAvatarDone(RequestState obj)
+        public void ChangeSelectedAvatarDone(RequestState obj, string url)
         {
             // Cleared before the status check so the button works again after success or error.
             IsCanUseThisAvatarRequest = false;
             switch (obj.Status)
             {
                 case ResponseStatus.SUCCESS:
-                    UserConfig.Instance.SetModelAvatarUrl = _selectedAvatar.GetInfo();
+                    UserConfig.Instance.SetModelAvatarUrl = url;
                     MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs("Avatar has been changed", AlertMessage.MessageLevelType.SUCCESS));
                     // The used mark is worked out from what UserConfig reports after storing the
                     // URL, not from _selectedAvatar.
@@ -483,13 +483,13 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                     MainWindowViewModel.Instance?.LoadSelectedAvatarPreview();
                     foreach (var item in AvatarContainer)
                     {
-                        if (info != null && item.GetId == info.Id)
+                        if (info != null && item.GetId == info.Id && item.GetAvatarType == info.Type)
                             item.IsUsed = true;
                         else
                             item.IsUsed = false;
                     }
                     // The button stays disabled while the saved avatar is the one on display.
-                    IsCanUseThisAvatar = info == null || info.Id != _selectedAvatar.Id;
+                    IsCanUseThisAvatar = info == null || info.Id != _selectedAvatar?.Id || info.Type != _selectedAvatar.Type;
                     break;
                 case ResponseStatus.ERROR:
                     MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs($"Can`t change Avatar\n{obj.Error.GetMessage()}", AlertMessage.MessageLevelType.ERROR));
@@ -525,7 +525,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
 
                 var current = UserConfig.Instance.GetSelectedAvatarInfo;
                 // The avatar already saved for the account cannot be applied again.
-                if (current != null && current.Id == avatarId)
+                if (current != null && current.Id == avatarId && current.Type == item.GetAvatarType)
                 {
                     IsCanUseThisAvatar = false;
                 }
@@ -585,7 +585,11 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
         {
             // Returns to the built-in tab with no pick, no details and no gender filter.
             _selectedAvatarType = AvatarType.DORRANIX;
+            IsDorranixAvatarSelected = true;
+            IsCustomAvatarSelected = false;
+            IsBlockchainAvatarSelected = false;
             _selectedAvatar = null;
+            IsCanUseThisAvatar = true;
             AvatarPreview = null;
             AvatarName = "Avatar Name";
             AvatarDesription = "Avatar Desription";

@@ -87,12 +87,15 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Events
         {
             UrlEvent = urlEvent;
             
+            // A missing or malformed fileUrl leaves the banner without a picture.
+            if (!Uri.TryCreate(fileUrl, UriKind.Absolute, out var fileUri))
+                return;
+
             var client = new WebClient();
             client.DownloadDataCompleted += ImageDownloadComplete;
             client.Credentials = new NetworkCredential("anonymous", "none");
-            // fileUrl must be a well-formed absolute URI, or new Uri throws before any download
-            // starts. The fixed credentials are sent only if the server asks for them.
-            client.DownloadDataAsync(new Uri(fileUrl));
+            // The fixed credentials are sent only if the server asks for them.
+            client.DownloadDataAsync(fileUri);
 
             IsEventLoaded = true;
         }
@@ -100,7 +103,10 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Events
         private void ImageDownloadComplete(object sender, DownloadDataCompletedEventArgs e)
         {
             if (e.Error != null)
+            {
+                IsEventLoaded = false;
                 return;
+            }
 
             if (e.Result == null || e.Result.Length == 0)
             {

@@ -291,8 +291,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
 
         /// <summary>
         /// Fixed teleport positions given as X and Z with Y at 0. They are added before the placed
-        /// ones on every teleport load once a response arrives, even when that response is an
-        /// error.
+        /// ones on every teleport load once a response arrives for a signed-in user, even when
+        /// that response is an error.
         /// </summary>
         private List<Vector3DTO> _staticTeleports = new List<Vector3DTO>
         {
@@ -322,40 +322,50 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
             
             else { MapTeleportsContainer?.Clear(); }
 
-            using (var httpClient = new HttpClient())
+            try
             {
-                using (var request = new HttpRequestMessage(new HttpMethod("GET"), App.Config.API.GetBuilderAPI() + $"{ITEMS_KEYWORD}/GetListIsPlaced"))
+                using (var httpClient = new HttpClient())
                 {
-                    request.Headers.TryAddWithoutValidation("accept", "text/plain");
-                    // The token is sent as the whole Authorization value, with no scheme prefix.
-                    request.Headers.TryAddWithoutValidation("Authorization", $"{UserConfig.Token}");
-
-                    var response = await httpClient.SendAsync(request);
-                    string res = await response.Content.ReadAsStringAsync();
-
-                    for (int i = 0; i < _staticTeleports.Count; ++i)
+                    using (var request = new HttpRequestMessage(new HttpMethod("GET"), App.Config.API.GetBuilderAPI() + $"{ITEMS_KEYWORD}/GetListIsPlaced"))
                     {
-                        MapTeleportsContainer.Add(new LiveMapTeleportViewModel(_staticTeleports[i]));
-                    }
+                        request.Headers.TryAddWithoutValidation("accept", "text/plain");
+                        // The token is sent as the whole Authorization value, with no scheme prefix.
+                        request.Headers.TryAddWithoutValidation("Authorization", $"{UserConfig.Token}");
 
-                    if (response.IsSuccessStatusCode)
-                    {
-                        // Each placed teleport adds one marker at the position given by
-                        // GetVector3.
-                        foreach (var item in JsonConvert.DeserializeObject<List<TeleportUniqueBlockchainItemData>>(res))
+                        var response = await httpClient.SendAsync(request);
+                        string res = await response.Content.ReadAsStringAsync();
+                        // A logout while the request was pending has already cleared the map.
+                        if (!UserConfig.IsUserLoggedIn) { _isLoadTeleports = false; return; }
+
+                        for (int i = 0; i < _staticTeleports.Count; ++i)
                         {
-                            MapTeleportsContainer.Add(new LiveMapTeleportViewModel(item.GetVector3()));
+                            MapTeleportsContainer.Add(new LiveMapTeleportViewModel(_staticTeleports[i]));
                         }
-                    }
-                    else 
-                    {
-                        // On a failed request only the response body is logged, and the map keeps
-                        // the fixed teleports.
-                        Debugger.Log(res);
-                    }
+
+                        if (response.IsSuccessStatusCode)
+                        {
+                            // Each placed teleport adds one marker at the position given by
+                            // GetVector3.
+                            foreach (var item in JsonConvert.DeserializeObject<List<TeleportUniqueBlockchainItemData>>(res) ?? new List<TeleportUniqueBlockchainItemData>())
+                            {
+                                MapTeleportsContainer.Add(new LiveMapTeleportViewModel(item.GetVector3()));
+                            }
+                        }
+                        else 
+                        {
+                            // On a failed request only the response body is logged, and the map keeps
+                            // the fixed teleports.
+                            Debugger.Log(res);
+                        }
                     
-                    _isLoadTeleports = false;
+                        _isLoadTeleports = false;
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                Debugger.Log(ex);
+                _isLoadTeleports = false;
             }
         }
         
@@ -372,40 +382,50 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
             
             else { MapWorldsContainer?.Clear(); }
 
-            using (var httpClient = new HttpClient())
+            try
             {
-                using (var request = new HttpRequestMessage(new HttpMethod("GET"), App.Config.API.GetBuilderAPI() + $"{ITEMS_KEYWORD}/GetListWorldsIsPlaced"))
+                using (var httpClient = new HttpClient())
                 {
-                    request.Headers.TryAddWithoutValidation("accept", "text/plain");
-                    request.Headers.TryAddWithoutValidation("Authorization", $"{UserConfig.Token}");
-
-                    var response = await httpClient.SendAsync(request);
-                    string res = await response.Content.ReadAsStringAsync();
-                    
-                    if (response.IsSuccessStatusCode)
+                    using (var request = new HttpRequestMessage(new HttpMethod("GET"), App.Config.API.GetBuilderAPI() + $"{ITEMS_KEYWORD}/GetListWorldsIsPlaced"))
                     {
-                        var content = JsonConvert.DeserializeObject<List<WorldMapViewItemDTO>>(res);
+                        request.Headers.TryAddWithoutValidation("accept", "text/plain");
+                        request.Headers.TryAddWithoutValidation("Authorization", $"{UserConfig.Token}");
 
-                        // A null or empty list leaves the world container empty. The flag is reset
-                        // before the early return so later refreshes still run.
-                        if (content == null || content.Count == 0)
+                        var response = await httpClient.SendAsync(request);
+                        string res = await response.Content.ReadAsStringAsync();
+                        // A logout while the request was pending has already cleared the map.
+                        if (!UserConfig.IsUserLoggedIn) { _isLoadWorlds = false; return; }
+                    
+                        if (response.IsSuccessStatusCode)
                         {
-                            _isLoadWorlds = false;
-                            return;
-                        }
+                            var content = JsonConvert.DeserializeObject<List<WorldMapViewItemDTO>>(res);
+
+                            // A null or empty list leaves the world container empty. The flag is reset
+                            // before the early return so later refreshes still run.
+                            if (content == null || content.Count == 0)
+                            {
+                                _isLoadWorlds = false;
+                                return;
+                            }
                         
-                        foreach (var item in content)
-                        {
-                            MapWorldsContainer.Add(new LiveMapWorldsViewModel(item));
+                            foreach (var item in content)
+                            {
+                                MapWorldsContainer.Add(new LiveMapWorldsViewModel(item));
+                            }
                         }
-                    }
-                    else 
-                    {
-                        Debugger.Log(res);
-                    }
+                        else 
+                        {
+                            Debugger.Log(res);
+                        }
                     
-                    _isLoadWorlds = false;
+                        _isLoadWorlds = false;
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                Debugger.Log(ex);
+                _isLoadWorlds = false;
             }
         }
     }

@@ -319,6 +319,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
 
         void ImageDownloadComplete(object sender, System.Net.DownloadDataCompletedEventArgs e)
         {
+            ((System.Net.WebClient)sender).Dispose();
             // On failure the error is logged and the current image is kept. An empty payload is
             // ignored the same way.
             if (e.Error != null)

@@ -69,6 +69,7 @@ public partial class App : Application
             if (string.IsNullOrEmpty(args))
             {
                 MessageBox.Show($"Can`t start update RaldaVio Launcher.\nArgs is null.", "Error update.");
+                return;
             }
 
             var updateArgs = new UpdateAppArgs().FromString(args);

@@ -198,32 +198,39 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap.World
                 return; 
             }
             
-            using (var httpClient = new HttpClient())
+            try
             {
-                using (var request = new HttpRequestMessage(new HttpMethod("GET"), App.Config.API.GetBundlesAPI() + "Bundle/getInfoForWorldById?id=" + _bundleId))
+                using (var httpClient = new HttpClient())
                 {
-                    request.Headers.TryAddWithoutValidation("accept", "text/plain");
-                    request.Headers.TryAddWithoutValidation("Authorization", $"{UserConfig.Token}");
-
-                    var response = await httpClient.SendAsync(request);
-                    string res = await response.Content.ReadAsStringAsync();
-
-                    if (response.IsSuccessStatusCode)
+                    using (var request = new HttpRequestMessage(new HttpMethod("GET"), App.Config.API.GetBundlesAPI() + "Bundle/getInfoForWorldById?id=" + _bundleId))
                     {
-                        _description = JsonConvert.DeserializeObject<WorldMapDescriptionViewDTO>(res);
+                        request.Headers.TryAddWithoutValidation("accept", "text/plain");
+                        request.Headers.TryAddWithoutValidation("Authorization", $"{UserConfig.Token}");
 
-                        if (_description == null) { return; }
-                        DescriptionAlias = _description.Description;
+                        var response = await httpClient.SendAsync(request);
+                        string res = await response.Content.ReadAsStringAsync();
 
-                        NameAlias = _description.Name;
+                        if (response.IsSuccessStatusCode)
+                        {
+                            _description = JsonConvert.DeserializeObject<WorldMapDescriptionViewDTO>(res);
+
+                            if (_description == null) { return; }
+                            DescriptionAlias = _description.Description;
+
+                            NameAlias = _description.Name;
                         
-                        TryLoadPreviewImage();
-                    }
-                    else 
-                    {
-                        Debugger.Log(res);
+                            TryLoadPreviewImage();
+                        }
+                        else 
+                        {
+                            Debugger.Log(res);
+                        }
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                Debugger.Log(ex);
             }
 
             _isLoadDescription = false;

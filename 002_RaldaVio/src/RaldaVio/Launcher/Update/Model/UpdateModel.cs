@@ -47,6 +47,7 @@ namespace RaldaVio.Launcher.Update.Model
             catch (Exception ex)
             {
                 Console.WriteLine("Error load files launcher from server!!!!\n"+ex.Message);
+                OnChangeUpdateTitle?.Invoke("Error load files launcher from server");
             }
         }
 
@@ -67,6 +68,7 @@ namespace RaldaVio.Launcher.Update.Model
                 {
                     Console.WriteLine("Error read stream "+ex.Message);
                 }
+                OnChangeUpdateTitle?.Invoke("Error download launcher files from server");
             }
             else
             {

@@ -91,14 +91,28 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
     /// </summary>
     private void DeleteFolder(string dir, bool recursive = true)
     {
-        if (Directory.Exists(App.GetPathApp + dir))
-            Directory.Delete(App.GetPathApp + dir, recursive);
+        try
+        {
+            if (Directory.Exists(App.GetPathApp + dir))
+                Directory.Delete(App.GetPathApp + dir, recursive);
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine($"Can`t delete folder [{dir}]\n{e?.Message}");
+        }
     }
 
     private void DeleteFile(string file)
     {
-        if (File.Exists(App.GetPathApp + file))
-            File.Delete(App.GetPathApp + file);
+        try
+        {
+            if (File.Exists(App.GetPathApp + file))
+                File.Delete(App.GetPathApp + file);
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine($"Can`t delete file [{file}]\n{e?.Message}");
+        }
     }
 
     /// <summary>
@@ -108,12 +122,11 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
     {
         try
         {
-            var registryKey = Registry.CurrentUser.OpenSubKey(regKey, RegistryKeyPermissionCheck.ReadWriteSubTree);
+            using var registryKey = Registry.CurrentUser.OpenSubKey(regKey, RegistryKeyPermissionCheck.ReadWriteSubTree);
             if (registryKey != null)
             {
                 Registry.CurrentUser.DeleteSubKeyTree(regKey);
             }
-            registryKey?.Close();
         }
         catch (Exception e)
         {
@@ -286,7 +299,10 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
         {
             if (file.Exists)
             {
-                file.MoveTo(Path.Combine(dir, newLnkName));
+                if (File.Exists(Path.Combine(dir, newLnkName)))
+                    file.Delete();
+                else
+                    file.MoveTo(Path.Combine(dir, newLnkName));
             }
             else if (isNeedCreate)
             {
