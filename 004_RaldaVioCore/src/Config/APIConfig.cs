@@ -62,38 +62,30 @@ namespace RaldaVio.Core.Config
 
         public string GetUpdateLauncherFilePath(string ftpBase = null)
         {
-            var path2 = System.IO.Path.Combine(UpdateLauncherFolder, UpdateLauncherFile);
-
-            return TryCombine(ftpBase, path2);
+            return TryCombine(ftpBase, System.IO.Path.Combine(UpdateLauncherFolder, UpdateLauncherFile));
         }
 
         public string GetVersionLauncherFilePath(string ftpBase = null)
         {
-            var path2 = System.IO.Path.Combine(UpdateLauncherFolder, VersionLauncherFile);
-
-            return TryCombine(ftpBase, path2);
+            return TryCombine(ftpBase, System.IO.Path.Combine(UpdateLauncherFolder, VersionLauncherFile));
         }
 
         public string GetUpdateAppLauncherFilePath(string ftpBase = null)
         {
-            var path2 = System.IO.Path.Combine(UpdateAppFolder, UpdateAppLauncherFile);
-
-            return TryCombine(ftpBase, path2);
+            return TryCombine(ftpBase, System.IO.Path.Combine(UpdateAppFolder, UpdateAppLauncherFile));
         }
 
         public string GetVersionUpdateAppFilePath(string ftpBase = null)
         {
-            var path2 = System.IO.Path.Combine(UpdateAppFolder, VersionUpdateAppFile);
-
-            return TryCombine(ftpBase, path2);
+            return TryCombine(ftpBase, System.IO.Path.Combine(UpdateAppFolder, VersionUpdateAppFile));
         }
 
-        private string TryCombine(string ftpBase, string path2)
+        private string TryCombine(string ftpBase, string path)
         {
             if (string.IsNullOrEmpty(ftpBase))
-                return path2;
+                return path;
 
-            return System.IO.Path.Combine(ftpBase, path2);
+            return System.IO.Path.Combine(ftpBase, path);
         }
     }
 

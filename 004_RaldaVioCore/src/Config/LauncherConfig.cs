@@ -67,9 +67,9 @@ namespace RaldaVio.Core.Config
             return System.IO.Path.Combine(GetPatchFolder(ftpBase), VersionsFile);
         }
 
-        private string TryCombine(string ftpBase, string path2)
+        private string TryCombine(string ftpBase, string path)
         {
-            var combinePath = System.IO.Path.Combine(ClientFolder, path2);
+            var combinePath = System.IO.Path.Combine(ClientFolder, path);
 
             if (string.IsNullOrEmpty(ftpBase))
                 return combinePath;

@@ -32,8 +32,7 @@ namespace RaldaVio.Core.Helpers
             if (string.IsNullOrEmpty(obj))
                 return string.Empty;
 
-            byte[] encodedDataAsBytes = Convert.FromBase64String(obj);
-            return Encoding.UTF8.GetString(encodedDataAsBytes);
+            return Encoding.UTF8.GetString(Convert.FromBase64String(obj));
         }
 
         public static string Encode(string objToEncode)
@@ -71,9 +70,9 @@ namespace RaldaVio.Core.Helpers
             return Encoding.UTF8.GetString(bytes);
         }
 
-        private static bool IsEven(int a)
+        private static bool IsEven(int value)
         {
-            return (a & 1) == 0;
+            return (value & 1) == 0;
         }
     }
 }
