@@ -1,6 +1,6 @@
 // Stands in for the maker's web API at the config's APIConfig (identity and sign-in, bundles, builder), the
 // OpenSea service at APIConfig.OpenSeaAPI and the Ethereum node of the launcher's EthereumNodeUrl setting.
-// Route prefixes are read from LauncherConfig.json. Errors are ProblemDetaile JSON (Status, Title,
+// Route prefixes are read from LauncherConfig.json. Errors are ProblemDetail JSON (Status, Title,
 // Description); a route the launcher calls with its token answers 401 without a valid one.
 using System.Globalization;
 using System.Numerics;
@@ -55,7 +55,7 @@ namespace RaldaVio.Server
                 {
                     await next(ctx);
                 }
-                catch (ProblemDetaileException e)
+                catch (ProblemDetailException e)
                 {
                     await Problem(e.Status, e.Title, e.Description).ExecuteAsync(ctx);
                 }
@@ -506,7 +506,7 @@ namespace RaldaVio.Server
 
         private static IResult Problem(int status, string title, string description)
         {
-            return Json(new ProblemDetaile { Status = status, Title = title, Description = description }, status);
+            return Json(new ProblemDetail { Status = status, Title = title, Description = description }, status);
         }
 
         private static IResult RpcError(JToken id, int code, string message)

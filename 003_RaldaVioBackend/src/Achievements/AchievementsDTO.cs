@@ -28,7 +28,7 @@ namespace RaldaVio.Backend.Achievements
 			return UserAchievements.Count;
 		}
 
-		public void SetAchivementValue(AchievementType key, int value)
+		public void SetAchievementValue(AchievementType key, int value)
 		{
 			// An empty but non-null dictionary is also replaced; this creates it lazily on first
 			// set.

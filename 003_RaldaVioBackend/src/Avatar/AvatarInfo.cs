@@ -48,7 +48,7 @@ namespace RaldaVio.Backend.Avatar
 			try
 			{
 				// A raw "type|id" string is read directly; anything else is treated as base64.
-				if (info.Contains("|")is bool separatorIsFound && separatorIsFound)
+				if (info.Contains("|"))
 				{
 					var arr = info?.Split('|');
 

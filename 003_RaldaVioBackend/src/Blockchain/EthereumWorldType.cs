@@ -3,7 +3,7 @@ using System;
 namespace RaldaVio.Backend.Blockchain
 {
 	[Serializable]
-	public enum EtheriumWorldType
+	public enum EthereumWorldType
 	{
 		/// <summary>
 		/// Values are sizes in megabytes, read by SizeToLength; MORE_MAX and NONE are markers.

@@ -6,7 +6,7 @@ namespace RaldaVio.Backend.ExceptionDetail
 	/// Serializable carrier for an error status code with a short title and description.
 	/// </summary>
 	[Serializable]
-	public class ProblemDetaile
+	public class ProblemDetail
 	{
 		public int Status { get; set; }
 		public string Title { get; set; }

@@ -3,17 +3,17 @@ using System;
 namespace RaldaVio.Backend.ExceptionDetail
 {
 	/// <summary>
-	/// Exception form of ProblemDetaile, thrown by model Validate methods with an HTTP-style
+	/// Exception form of ProblemDetail, thrown by model Validate methods with an HTTP-style
 	/// status.
 	/// </summary>
 	[Serializable]
-	public class ProblemDetaileException : Exception
+	public class ProblemDetailException : Exception
 	{
 		/// <summary>
 		/// The base Exception message is left at its default; callers read Status, Title and
 		/// Description.
 		/// </summary>
-		public ProblemDetaileException(int status, string title, string description)
+		public ProblemDetailException(int status, string title, string description)
 		{
 			Status = status;
 			Title = title;

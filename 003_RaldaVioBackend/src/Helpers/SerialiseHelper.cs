@@ -24,8 +24,7 @@ namespace RaldaVio.Backend.Helpers
 			if (string.IsNullOrEmpty(obj))
 				return String.Empty;
 			
-			var bytesToEncode = Encoding.UTF8.GetBytes(obj);
-			return Convert.ToBase64String(bytesToEncode);
+			return Convert.ToBase64String(Encoding.UTF8.GetBytes(obj));
 		}
 
 		public static T Deserialise<T>(string obj)
@@ -40,8 +39,7 @@ namespace RaldaVio.Backend.Helpers
 				return String.Empty;
 			
 			// Throws FormatException on input that is not valid base64.
-			var decodedBytes = Convert.FromBase64String(obj);
-			return Encoding.UTF8.GetString(decodedBytes);
+			return Encoding.UTF8.GetString(Convert.FromBase64String(obj));
 		}
 
 		/// <summary>
@@ -94,9 +92,9 @@ namespace RaldaVio.Backend.Helpers
 			return Encoding.UTF8.GetString(bytes);
 		}
 
-		private static bool IsEven(int a)
+		private static bool IsEven(int value)
 		{
-			return ((a & 1) == 0);
+			return (value & 1) == 0;
 		}
 	}
 }

@@ -7,42 +7,42 @@ namespace RaldaVio.Backend.Helpers
 	public static class WorldSizeTypeHelper
 	{
 		/// <summary>
-		/// Matches EtheriumWorldType.XL_FE, the largest size in megabytes.
+		/// The largest size in megabytes.
 		/// </summary>
-		public const int WORLD_BUNDLE_MAX_SIZE = 750;
+		public const int WORLD_BUNDLE_MAX_SIZE = (int)EthereumWorldType.XL_FE;
 
 		/// <summary>
 		/// Megabytes to bytes, e.g. S (75) gives 78,643,200.
 		/// </summary>
-		public static long SizeToLength(this EtheriumWorldType size)
+		public static long SizeToLength(this EthereumWorldType size)
 			=> (int)size * 1024 * 1024;
 
 		/// <summary>
 		/// Returns the smallest tier whose size is at least length; tiers are checked in ascending
 		/// order.
 		/// </summary>
-		public static EtheriumWorldType LengthToSize(long length)
+		public static EthereumWorldType LengthToSize(long length)
 		{
-			if (IsRangeContainsValue(EtheriumWorldType.NONE, EtheriumWorldType.S, length))
-				return EtheriumWorldType.S;
+			if (IsRangeContainsValue(EthereumWorldType.NONE, EthereumWorldType.S, length))
+				return EthereumWorldType.S;
 
-			if (IsRangeContainsValue(EtheriumWorldType.S, EtheriumWorldType.S_FE, length))
-				return EtheriumWorldType.S_FE;
+			if (IsRangeContainsValue(EthereumWorldType.S, EthereumWorldType.S_FE, length))
+				return EthereumWorldType.S_FE;
 
-			if (IsRangeContainsValue(EtheriumWorldType.S_FE, EtheriumWorldType.M, length))
-				return EtheriumWorldType.M;
+			if (IsRangeContainsValue(EthereumWorldType.S_FE, EthereumWorldType.M, length))
+				return EthereumWorldType.M;
 
-			if (IsRangeContainsValue(EtheriumWorldType.M, EtheriumWorldType.M_FE, length))
-				return EtheriumWorldType.M_FE;
+			if (IsRangeContainsValue(EthereumWorldType.M, EthereumWorldType.M_FE, length))
+				return EthereumWorldType.M_FE;
 
-			if (IsRangeContainsValue(EtheriumWorldType.M_FE, EtheriumWorldType.XL, length))
-				return EtheriumWorldType.XL;
+			if (IsRangeContainsValue(EthereumWorldType.M_FE, EthereumWorldType.XL, length))
+				return EthereumWorldType.XL;
 
-			if (IsRangeContainsValue(EtheriumWorldType.XL, EtheriumWorldType.XL_FE, length))
-				return EtheriumWorldType.XL_FE;
+			if (IsRangeContainsValue(EthereumWorldType.XL, EthereumWorldType.XL_FE, length))
+				return EthereumWorldType.XL_FE;
 			
 			// Above 750 MB gives MORE_MAX; zero or negative length gives NONE.
-			return length > EtheriumWorldType.XL_FE.SizeToLength() ? EtheriumWorldType.MORE_MAX : EtheriumWorldType.NONE;
+			return length > EthereumWorldType.XL_FE.SizeToLength() ? EthereumWorldType.MORE_MAX : EthereumWorldType.NONE;
 		}
 
 		/// <summary>
@@ -57,7 +57,7 @@ namespace RaldaVio.Backend.Helpers
 			switch (blockchainType)
 			{
 				case BlockchainType.Ethereum:
-					generalTokenString = ((EtheriumWorldType)worldSize).ToString();
+					generalTokenString = ((EthereumWorldType)worldSize).ToString();
 					break;
 				case BlockchainType.Solana:
 					generalTokenString = ((SolanaWorldType)worldSize).ToString();
@@ -81,7 +81,7 @@ namespace RaldaVio.Backend.Helpers
 		/// <summary>
 		/// Lower bound exclusive, upper inclusive: exactly 75 MB counts as S.
 		/// </summary>
-		public static bool IsRangeContainsValue(EtheriumWorldType min, EtheriumWorldType max, long value)
+		public static bool IsRangeContainsValue(EthereumWorldType min, EthereumWorldType max, long value)
 			=> value > min.SizeToLength() && value <= max.SizeToLength();
 	}
 }

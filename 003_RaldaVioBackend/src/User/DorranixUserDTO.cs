@@ -61,7 +61,7 @@ namespace RaldaVio.Backend.User
 				encodedString += new string('=', 4 - mod4);
 			}
 
-			//base-64 symbols doesn`t match to JWT tocken symbols
+			//base-64 symbols doesn`t match to JWT token symbols
 			if (replacedChar is null || replacedChar.Count <= 0)
 			{
 				// JWT uses the URL-safe alphabet, so '-' and '_' must map back to '+' and '/'

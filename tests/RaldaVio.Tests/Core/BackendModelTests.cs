@@ -41,13 +41,13 @@ namespace RaldaVio.Tests.Core
 		}
 
 		[Theory]
-		[InlineData(75 * MB, EtheriumWorldType.S)]
-		[InlineData(75 * MB + 1, EtheriumWorldType.S_FE)]
-		[InlineData(300 * MB, EtheriumWorldType.M_FE)]
-		[InlineData(750 * MB, EtheriumWorldType.XL_FE)]
-		[InlineData(750 * MB + 1, EtheriumWorldType.MORE_MAX)]
-		[InlineData(0, EtheriumWorldType.NONE)]
-		public void LengthToSize_PicksSmallestTierThatFits(long length, EtheriumWorldType expected)
+		[InlineData(75 * MB, EthereumWorldType.S)]
+		[InlineData(75 * MB + 1, EthereumWorldType.S_FE)]
+		[InlineData(300 * MB, EthereumWorldType.M_FE)]
+		[InlineData(750 * MB, EthereumWorldType.XL_FE)]
+		[InlineData(750 * MB + 1, EthereumWorldType.MORE_MAX)]
+		[InlineData(0, EthereumWorldType.NONE)]
+		public void LengthToSize_PicksSmallestTierThatFits(long length, EthereumWorldType expected)
 		{
 			Assert.Equal(expected, WorldSizeTypeHelper.LengthToSize(length));
 		}
@@ -73,7 +73,7 @@ namespace RaldaVio.Tests.Core
 
 			var ex = Record.Exception(model.Validate);
 
-			Assert.Equal(status, (ex as ProblemDetaileException)?.Status ?? (ex == null ? 0 : -1));
+			Assert.Equal(status, (ex as ProblemDetailException)?.Status ?? (ex == null ? 0 : -1));
 		}
 
 		[Theory]
@@ -84,7 +84,7 @@ namespace RaldaVio.Tests.Core
 		{
 			var ex = Record.Exception(new ChangePassDTO(oldPass, newPass).Validate);
 
-			Assert.Equal(status, (ex as ProblemDetaileException)?.Status ?? (ex == null ? 0 : -1));
+			Assert.Equal(status, (ex as ProblemDetailException)?.Status ?? (ex == null ? 0 : -1));
 		}
 
 		[Theory]

@@ -20,7 +20,7 @@ namespace RaldaVio.Tests.Core
 		private static Dictionary<string, string> BuildArgs(ClientVRConfig vrConfig)
 		{
 			var achievements = new AchievementsDTO();
-			achievements.SetAchivementValue(AchievementType.WORLDS, 3);
+			achievements.SetAchievementValue(AchievementType.WORLDS, 3);
 			var user = new DorranixUserDTO { Id = "u1", Token = "tok", NickName = "Nick" };
 			var api = new APIConfig { IdentityBaseURL = "http://localhost/", IdentityAPI = "id", OpenSeaAPI = new OpenSeaAPIConfig { API = "os" } };
 

@@ -5,7 +5,7 @@ using RaldaVio.Backend.ExceptionDetail;
 namespace RaldaVio.Launcher.Models.WebRquestClient
 {
 	/// <summary>
-	/// A failed request: the backend's ProblemDetaile (Status, Title, Description), or the HTTP
+	/// A failed request: the backend's ProblemDetail (Status, Title, Description), or the HTTP
 	/// status when the body has none.
 	/// </summary>
 	public class ResponseError
@@ -22,13 +22,13 @@ namespace RaldaVio.Launcher.Models.WebRquestClient
 		public string Description { get; }
 
 		/// <summary>
-		/// Reads a ProblemDetaile-shaped body; any other body gives the HTTP status and reason.
+		/// Reads a ProblemDetail-shaped body; any other body gives the HTTP status and reason.
 		/// </summary>
 		public static ResponseError Read(int httpStatus, string reason, string body)
 		{
 			try
 			{
-				var problem = JsonConvert.DeserializeObject<ProblemDetaile>(body ?? "");
+				var problem = JsonConvert.DeserializeObject<ProblemDetail>(body ?? "");
 				if (problem != null && (!string.IsNullOrEmpty(problem.Title) || !string.IsNullOrEmpty(problem.Description)))
 				{
 					return new ResponseError(problem.Status != 0 ? problem.Status : httpStatus, problem.Title, problem.Description);

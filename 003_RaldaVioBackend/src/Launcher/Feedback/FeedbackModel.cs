@@ -12,18 +12,18 @@ namespace RaldaVio.Backend.Launcher.Feedback
 		public string BodyOfFeedback { get; set; }
 
 		/// <summary>
-		/// Throws ProblemDetaileException: 412 when Assessment is outside 1 to 5, 400 when any text
+		/// Throws ProblemDetailException: 412 when Assessment is outside 1 to 5, 400 when any text
 		/// field is null or empty.
 		/// </summary>
 		public void Validate()
 		{
 			if (Assessment < 1 || Assessment > 5)
-				throw new ProblemDetaileException(412, "Problem whith Assessment", "Assessment value is out of range");
+				throw new ProblemDetailException(412, "Problem whith Assessment", "Assessment value is out of range");
 
 			if (string.IsNullOrEmpty(Category) ||
 				string.IsNullOrEmpty(Email) ||
 				string.IsNullOrEmpty(BodyOfFeedback))
-				throw new ProblemDetaileException(400, "Field is null or empty", "some field is null or empty");
+				throw new ProblemDetailException(400, "Field is null or empty", "some field is null or empty");
 		}
 	}
 }

@@ -26,7 +26,7 @@ namespace RaldaVio.Backend.Launcher.Login
 		public void Validate()
 		{
 			if (OldPassword == NewPassword)
-				throw new ProblemDetaileException(412, "Passwords are same", "Passwords are same");
+				throw new ProblemDetailException(412, "Passwords are same", "Passwords are same");
 		}
 	}
 }

@@ -10,13 +10,10 @@ namespace RaldaVio.Backend.Launcher.Login
 
 		}
 
-		/// <summary>
-		/// l is the login name and p the password.
-		/// </summary>
-		public LoginDTO(string l, string p)
+		public LoginDTO(string login, string password)
 		{
-			this.Login = l;
-			this.Password = p;
+			Login = login;
+			Password = password;
 		}
 
 		public string Login { get; set; }	

@@ -62,7 +62,7 @@ namespace RaldaVio.Tests.Launcher.Accounts
 		}
 
 		[Fact]
-		public void ResponseError_Read_ProblemDetaileBodyOrHttpStatus()
+		public void ResponseError_Read_ProblemDetailBodyOrHttpStatus()
 		{
 			var problem = ResponseError.Read(400, "Bad Request", "{\"Status\":412,\"Title\":\"Passwords are same\",\"Description\":\"Choose another\"}");
 			var plain = ResponseError.Read(502, "Bad Gateway", "<html>proxy</html>");

@@ -154,7 +154,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Feedback
             {
                 feedback.Validate();
             }
-            catch (ProblemDetaileException e)
+            catch (ProblemDetailException e)
             {
                 MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE,
                     new AlertMessageArgs(e.Description, MessageLevelType.ERROR));
