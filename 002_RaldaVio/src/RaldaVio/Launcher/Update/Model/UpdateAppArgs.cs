@@ -7,7 +7,7 @@ namespace RaldaVio.Launcher.Update.Model
     [Serializable]
     public class UpdateAppArgs
     {
-        const string CHAR_SIPARATOR = "|";
+        const string CHAR_SEPARATOR = "|";
         public int RevisionArgs;
         public string UninstallRegKey;
         public string LauncherArchiveUrl;
@@ -32,41 +32,41 @@ namespace RaldaVio.Launcher.Update.Model
         public override string ToString()
         {
             string result = string.Format("{0}{1}{2}{1}{3}{1}{4}{1}{5}{1}{6}{1}{7}{1}{8}{1}{9}{1}{10}{1}{11}",
-                RevisionArgs, CHAR_SIPARATOR, UninstallRegKey,LauncherArchiveUrl, LauncherDir, 
+                RevisionArgs, CHAR_SEPARATOR, UninstallRegKey,LauncherArchiveUrl, LauncherDir, 
                 LauncherName, Version, LogsDirName, TempDirName, 
                 PublisherName, ProductName, IconFileName);
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(result));
         }
         public UpdateAppArgs FromString(string args)
         {
-            var light = Encoding.UTF8.GetString(Convert.FromBase64String(args));
-            var massiv = light.Split(CHAR_SIPARATOR.ToCharArray());
-            if (massiv.Length == 0)
+            var decodedArgs = Encoding.UTF8.GetString(Convert.FromBase64String(args));
+            var parts = decodedArgs.Split(CHAR_SEPARATOR.ToCharArray());
+            if (parts.Length == 0)
                 return null;
             try
             {
-                if (massiv.Length > 4)
+                if (parts.Length > 4)
                 {
-                    RevisionArgs = App.TryParseString(massiv[0]);
-                    UninstallRegKey = massiv[1];
-                    LauncherArchiveUrl = massiv[2];
-                    LauncherDir = massiv[3];
-                    LauncherName = massiv[4];
-                    Version = massiv[5];
-                    LogsDirName = massiv[6];
-                    TempDirName = massiv[7];
-                    PublisherName = massiv[8];
-                    ProductName = massiv[9];
-                    IconFileName = massiv.Length > 10 ? massiv[10] : massiv[8];
+                    RevisionArgs = App.TryParseString(parts[0]);
+                    UninstallRegKey = parts[1];
+                    LauncherArchiveUrl = parts[2];
+                    LauncherDir = parts[3];
+                    LauncherName = parts[4];
+                    Version = parts[5];
+                    LogsDirName = parts[6];
+                    TempDirName = parts[7];
+                    PublisherName = parts[8];
+                    ProductName = parts[9];
+                    IconFileName = parts.Length > 10 ? parts[10] : parts[8];
                 }
                 else
                 {
                     RevisionArgs = 0;
                     UninstallRegKey = string.Empty;
-                    LauncherArchiveUrl = massiv[2];
+                    LauncherArchiveUrl = parts[2];
                     LauncherDir = App.GetPathApp;
                     LauncherName = "RaldaVio Launcher";
-                    Version = new VersionObject(2,App.TryParseString(massiv[1]),Settings.Default.Version,2).ToString();
+                    Version = new VersionObject(2,App.TryParseString(parts[1]),Settings.Default.Version,2).ToString();
                     LogsDirName = "logs";
                     TempDirName = "RaldaVio, Ltd.";
                     PublisherName = "RaldaVio, Ltd.";

@@ -13,7 +13,7 @@ namespace RaldaVio.Launcher.Update.Model
         public Action<float> OnChangeUpdateProgress;
         public Action OnUpdated;
         private float _launcherFileSizeCoef;
-        private string ArchivePath => Path.Combine(App.GetTempFolder, "Launcher.gz");
+        private string ArchivePath => Path.Combine(App.GetTempFolder, App.LAUNCHER_ARCHIVE_NAME);
 
         public void StartUpdate()
         {
@@ -32,7 +32,7 @@ namespace RaldaVio.Launcher.Update.Model
                 request.Credentials = credentials;
                 request.Method = "SIZE";
 
-                FtpWebResponse response = (FtpWebResponse)request.GetResponse();
+                var response = request.GetResponse();
 
                 _launcherFileSizeCoef = 100.0f / response.ContentLength;
                 response.Close();

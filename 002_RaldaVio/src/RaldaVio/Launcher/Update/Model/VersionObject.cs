@@ -9,7 +9,7 @@ namespace RaldaVio.Launcher.Update.Model
     [Serializable]
     public class VersionObject
     {
-        public const string CHAR_SIPARATOR = ".";
+        public const string CHAR_SEPARATOR = ".";
         public int Major;
         public int Minor;
         public int Patch;
@@ -43,7 +43,7 @@ namespace RaldaVio.Launcher.Update.Model
             FromString(version);
         }
 
-        #region Методы
+        #region Methods
         public bool FromString(string version)
         {
             if (string.IsNullOrEmpty(version))
@@ -53,7 +53,7 @@ namespace RaldaVio.Launcher.Update.Model
             }
             try
             {
-                string[] s = version.Split(CHAR_SIPARATOR.ToCharArray());
+                string[] s = version.Split(CHAR_SEPARATOR.ToCharArray());
                 if (s.Length >= 2)
                 {
                     Major = App.TryParseString(s[0]);
@@ -72,9 +72,9 @@ namespace RaldaVio.Launcher.Update.Model
 
         public override string ToString()
         {
-            return $"{Major}{CHAR_SIPARATOR}{Minor}{CHAR_SIPARATOR}{Patch}{CHAR_SIPARATOR}{Revision}";
+            return $"{Major}{CHAR_SEPARATOR}{Minor}{CHAR_SEPARATOR}{Patch}{CHAR_SEPARATOR}{Revision}";
         }
-        //Для сравнения версий
+        // For comparing versions
         public int ToInt()
         {
             // ToString never yields an empty string, so this branch does not run; -1 comes only
@@ -85,7 +85,7 @@ namespace RaldaVio.Launcher.Update.Model
             }
             try
             {
-                return App.TryParseString(ToString().Replace(CHAR_SIPARATOR, ""));
+                return App.TryParseString(ToString().Replace(CHAR_SEPARATOR, ""));
             }
             catch (Exception)
             {
@@ -164,7 +164,7 @@ namespace RaldaVio.Launcher.Update.Model
             }
             return Compare(a, b) <= 0;
         }
-        public static explicit operator VersionObject(string version)  // явное преобразование
+        public static explicit operator VersionObject(string version)
         {
             return new VersionObject(version);
         }

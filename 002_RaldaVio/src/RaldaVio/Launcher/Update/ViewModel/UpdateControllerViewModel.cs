@@ -60,7 +60,7 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
     /// </summary>
     public UpdateControllerViewModel()
     {
-        PrepareFolderaAndFiles();
+        PrepareFoldersAndFiles();
 
         _update = new UpdateModel();
         Console.WriteLine($"Start update launcher");
@@ -71,7 +71,7 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
         _update.StartUpdate();
     }
 
-    private void PrepareFolderaAndFiles()
+    private void PrepareFoldersAndFiles()
     {
         for (int i = 0; i < _deletedFiles.Count; i++)
         {
@@ -283,7 +283,7 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
     {
         var dir = Environment.GetFolderPath(specialDir);
 
-        // Не смог получить InternetExplorer\\Quick Launch\\User Pinned\\TaskBar, по тому хардкод
+        // The pinned taskbar folder (Internet Explorer\\Quick Launch\\User Pinned\\TaskBar) has no SpecialFolder, so it is hard-coded
         if (specialDir == Environment.SpecialFolder.ApplicationData)
         {
             dir += "\\Microsoft\\Internet Explorer\\Quick Launch\\User Pinned\\TaskBar";
@@ -292,9 +292,9 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
         dynamic? lnk = null;
         var file = new FileInfo(Path.Combine(dir, oldLnkName));
 
-        // Если есть старый, переименовывем
-        // Если нет старого - создаем
-        // Проверяем есть ли новый (если делали даунгрейд может не быть )
+        // If the old one exists, rename it
+        // If there is no old one, create it
+        // Check whether the new one exists (after a downgrade it may not)
         try
         {
             if (file.Exists)
@@ -340,15 +340,13 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
     {
         try
         {
-            dynamic folder;
-            dynamic folderList;
             Type shellAppType = Type.GetTypeFromCLSID(new Guid("13709620-C279-11CE-A49E-444553540000"));
             dynamic shell = Activator.CreateInstance(shellAppType);
-            folder = shell.NameSpace(dir);
-            folderList = folder.Items();
+            dynamic folder = shell.NameSpace(dir);
+            dynamic folderList = folder.Items();
 
             var lnk = folderList.Item(lnkName);
-            return (dynamic)lnk.GetLink;
+            return lnk.GetLink;
         }
         catch (Exception e)
         {
@@ -398,7 +396,7 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
 
 
     private string _updateToVesrion;
-    public string UpdateToVesrion
+    public string UpdateToVersion
     {
         get => _updateToVesrion;
         set
@@ -407,17 +405,17 @@ public class UpdateControllerViewModel : INotifyPropertyChanged
                 return;
 
             _updateToVesrion = value;
-            OnPropertyChanged(nameof(UpdateToVesrion));
+            OnPropertyChanged(nameof(UpdateToVersion));
         }
     }
 
-    private void ChangeUpdateTitle(string obj)
+    private void ChangeUpdateTitle(string title)
     {
-        ProgressTitle = obj;
+        ProgressTitle = title;
     }
 
-    private void ChangeProgress(float obj)
+    private void ChangeProgress(float progress)
     {
-        ProgressValue = obj;
+        ProgressValue = progress;
     }
 }
