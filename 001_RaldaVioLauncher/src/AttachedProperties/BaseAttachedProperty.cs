@@ -33,7 +33,7 @@ namespace RaldaVio.Launcher.AttachedProperties
 		public virtual void OnValueChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e) { }
 	}
 
-	public class ColorBrushPproperty : BaseAttachedProperty<ColorBrushPproperty, SolidColorBrush>
+	public class ColorBrushProperty : BaseAttachedProperty<ColorBrushProperty, SolidColorBrush>
 	{
 	}
 	public class GenderTypeProperty : BaseAttachedProperty<GenderTypeProperty, AvatarGenderType>

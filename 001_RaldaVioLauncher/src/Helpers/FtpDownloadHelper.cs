@@ -36,9 +36,9 @@ namespace RaldaVio.Launcher.Helpers
 
         private long GetFileSize(Uri uri)
         {
-            var fileSize = WebRequest.Create(uri) as FtpWebRequest;
+            var request = WebRequest.Create(uri) as FtpWebRequest;
 
-            if (fileSize == null)
+            if (request == null)
             {
                 var exception = new NotSupportedException("URI is not supported for FTP request!");
                 OnError?.Invoke(exception);
@@ -47,9 +47,9 @@ namespace RaldaVio.Launcher.Helpers
 
             try
             {
-                fileSize.Method = "SIZE";
+                request.Method = "SIZE";
 
-                using (var response = fileSize.GetResponse() as FtpWebResponse)
+                using (var response = request.GetResponse() as FtpWebResponse)
                 {
                     return response.ContentLength;
                 }
@@ -134,13 +134,13 @@ namespace RaldaVio.Launcher.Helpers
                                         break;
                                     }
 
-                                    int reader = ftpStream.Read(buffer, 0, BufferSize);
+                                    int bytesRead = ftpStream.Read(buffer, 0, BufferSize);
 
-                                    if (reader > 0)
+                                    if (bytesRead > 0)
                                     {
-                                        fileWriter.Write(buffer, 0, reader);
-                                        totalRead += reader;
-                                        speedCounter += reader;
+                                        fileWriter.Write(buffer, 0, bytesRead);
+                                        totalRead += bytesRead;
+                                        speedCounter += bytesRead;
 
                                         // reset try counter
                                         retryCount = _retryCount;

@@ -51,8 +51,7 @@ namespace RaldaVio.Launcher.Helpers
             }
 
             var center = new Point(_viewer.ViewportWidth / 2, _viewer.ViewportHeight / 2);
-            var center2 = _viewer.TranslatePoint(center, _contentGrid);
-            _lastCenterPositionOnTarget = center2;
+            _lastCenterPositionOnTarget = _viewer.TranslatePoint(center, _contentGrid);
         }
 
         public void UpdateZoom(float scale, Point size)

@@ -41,16 +41,16 @@ namespace RaldaVio.Launcher.Helpers
         {
             get
             {
-                var str = Settings.Default.LogMode.ToLower();
+                var logMode = Settings.Default.LogMode.ToLower();
 
-                if (string.IsNullOrEmpty(str))
+                if (string.IsNullOrEmpty(logMode))
                 {
                     return LogModeType.NONE;
                 }
 
                 try
                 {
-                    return (LogModeType)Enum.Parse(typeof(LogModeType), str, true);
+                    return (LogModeType)Enum.Parse(typeof(LogModeType), logMode, true);
                 }
                 catch (Exception)
                 {
@@ -67,9 +67,9 @@ namespace RaldaVio.Launcher.Helpers
 
         private static bool IsHaveLaunchConfiguration(string configurationItem)
         {
-            var lconf = Settings.Default.LaunchConfiguration.ToLower().Split('-').ToList();
+            var configurationItems = Settings.Default.LaunchConfiguration.ToLower().Split('-').ToList();
 
-            foreach (var value in lconf)
+            foreach (var value in configurationItems)
             {
                 if (string.IsNullOrEmpty(value))
                 {

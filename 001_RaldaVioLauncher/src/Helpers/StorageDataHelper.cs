@@ -13,11 +13,11 @@ namespace RaldaVio.Launcher.Helpers
 	/// </summary>
 	public class StorageDataHelper
 	{
-		public const string PARENT_REGISTY_KEY = "SOFTWARE";
-		public const string OLD_DORRANIX_REGISTY_KEY = "RaldaVio LTD";
-		public const string DORRANIX_REGISTY_KEY = "RaldaVio, Ltd.";
-		public const string LAUNCHER_REGISTY_KEY = "RaldaVio Launcher";
-		public const string LAUNCHER_STEAM_REGISTY_KEY = "RaldaVio Steam Launcher";
+		public const string PARENT_REGISTRY_KEY = "SOFTWARE";
+		public const string OLD_DORRANIX_REGISTRY_KEY = "RaldaVio LTD";
+		public const string DORRANIX_REGISTRY_KEY = "RaldaVio, Ltd.";
+		public const string LAUNCHER_REGISTRY_KEY = "RaldaVio Launcher";
+		public const string LAUNCHER_STEAM_REGISTRY_KEY = "RaldaVio Steam Launcher";
 
 		public const string DEFAULT_CUSTOM_FOLDER_NAME_FOR_CLIENTS = "RaldaVio Clients";
 		public const string LOCAL_CLIENTS_FOLDER_NAME = "Clients";
@@ -102,7 +102,7 @@ namespace RaldaVio.Launcher.Helpers
 		/// </summary>
 		public static string GetLocalClientsFolder => App.GetPathApp + LOCAL_CLIENTS_FOLDER_NAME;
 
-		public static string GetRegisterPath => $"{PARENT_REGISTY_KEY}\\{DORRANIX_REGISTY_KEY}\\{LAUNCHER_REGISTY_KEY}";
+		public static string GetRegisterPath => $"{PARENT_REGISTRY_KEY}\\{DORRANIX_REGISTRY_KEY}\\{LAUNCHER_REGISTRY_KEY}";
 
 		/// <summary>
 		/// On first run this creates the key with all defaults. Otherwise it deletes obsolete
@@ -113,7 +113,7 @@ namespace RaldaVio.Launcher.Helpers
 		{
 			if (!IsHaveRegisterKey(GetRegisterPath))
 			{
-				RegistryKey rsdSettingList = Registry.CurrentUser.CreateSubKey(GetRegisterPath);
+				RegistryKey settingsKey = Registry.CurrentUser.CreateSubKey(GetRegisterPath);
 				// Relies on the key values running from 0 to MAX-1, so a new key must be declared
 				// before MAX.
 				for (int i = 0; i < (int)StorageDataKeyType.MAX; i++)
@@ -123,9 +123,9 @@ namespace RaldaVio.Launcher.Helpers
 					if (key == StorageDataKeyType.CLIENTS_PATH && SettingsHelper.IsUseLocalPathToClients)
 						continue;
 
-					rsdSettingList.SetValue(key.ToAlias(), GetDefaultValueForDataKey(key), key.GetRegistryValueKind());
+					settingsKey.SetValue(key.ToAlias(), GetDefaultValueForDataKey(key), key.GetRegistryValueKind());
 				}
-				rsdSettingList?.Close();
+				settingsKey?.Close();
 				return;
 			}
 
@@ -178,17 +178,17 @@ namespace RaldaVio.Launcher.Helpers
 		/// </summary>
 		public static void Save(StorageDataKeyType keyType, object data, bool isUseEncrypt = false)
 		{
-			RegistryKey rsdSettingList = Registry.CurrentUser.CreateSubKey(GetRegisterPath);
+			RegistryKey settingsKey = Registry.CurrentUser.CreateSubKey(GetRegisterPath);
 			if (isUseEncrypt)
 			{
 				byte[] dataForSave = Protect(data.ToString());
-				rsdSettingList.SetValue(keyType.ToAlias(), dataForSave, RegistryValueKind.Binary);
+				settingsKey.SetValue(keyType.ToAlias(), dataForSave, RegistryValueKind.Binary);
 			}
 			else
 			{
-				rsdSettingList.SetValue(keyType.ToAlias(), data.ToString(), RegistryValueKind.String);
+				settingsKey.SetValue(keyType.ToAlias(), data.ToString(), RegistryValueKind.String);
 			}
-			rsdSettingList?.Close();
+			settingsKey?.Close();
 		}
 
 		/// <summary>
@@ -218,7 +218,7 @@ namespace RaldaVio.Launcher.Helpers
 
 		private static byte[] Protect(string data)
 		{
-			return ProtectedDataHelper.Protect(Encoding.UTF8.GetBytes(data.ToString()));
+			return ProtectedDataHelper.Protect(Encoding.UTF8.GetBytes(data));
 		}
 
 		private static object GetDefaultValueForDataKey(StorageDataKeyType dataKey)
@@ -248,14 +248,14 @@ namespace RaldaVio.Launcher.Helpers
 		/// </summary>
 		public static void CheckRegistry()
 		{
-			bool exist_DorranixForIn = RegistryHelper.IsExistSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTY_KEY, true), StorageDataHelper.DORRANIX_REGISTY_KEY);
-			bool exist_DorranixLtd = RegistryHelper.IsExistSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTY_KEY, true), StorageDataHelper.OLD_DORRANIX_REGISTY_KEY);
+			bool existDorranixKey = RegistryHelper.IsExistSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTRY_KEY, true), StorageDataHelper.DORRANIX_REGISTRY_KEY);
+			bool existOldDorranixKey = RegistryHelper.IsExistSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTRY_KEY, true), StorageDataHelper.OLD_DORRANIX_REGISTRY_KEY);
 
-			if (exist_DorranixLtd && !exist_DorranixForIn)
-				RegistryHelper.RenameSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTY_KEY, true), StorageDataHelper.OLD_DORRANIX_REGISTY_KEY, StorageDataHelper.DORRANIX_REGISTY_KEY);
+			if (existOldDorranixKey && !existDorranixKey)
+				RegistryHelper.RenameSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTRY_KEY, true), StorageDataHelper.OLD_DORRANIX_REGISTRY_KEY, StorageDataHelper.DORRANIX_REGISTRY_KEY);
 
-			if (exist_DorranixLtd && exist_DorranixForIn)
-				RegistryHelper.DeleteSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTY_KEY, true), StorageDataHelper.OLD_DORRANIX_REGISTY_KEY);
+			if (existOldDorranixKey && existDorranixKey)
+				RegistryHelper.DeleteSubKey(Registry.CurrentUser.OpenSubKey(StorageDataHelper.PARENT_REGISTRY_KEY, true), StorageDataHelper.OLD_DORRANIX_REGISTRY_KEY);
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
     public class EventViewModel : ViewModelBase
     {
         private ObservableCollection<EventItemViewModel>       _events;
-        private ObservableCollection<RadioButton>              _eventsSwitcBtn;
+        private ObservableCollection<RadioButton>              _eventsSwitchBtn;
         private bool                                           _isStartLoad;
         private ScrollViewer                                   _scrollContentEvents;
         private int                                            _currentEvent;
@@ -76,11 +76,11 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
         ///</summary>
         public ObservableCollection<RadioButton> EventsSwitcBtn
         {
-            get => _eventsSwitcBtn;
+            get => _eventsSwitchBtn;
             set
             {
                 if (object.Equals(EventsSwitcBtn, value)) return;
-                _eventsSwitcBtn = value;
+                _eventsSwitchBtn = value;
                 OnPropertyChanged();
             }
         }
@@ -124,8 +124,7 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
             {
                 return new RelayCommand(res =>
                 {
-                    int id = (int)res;
-                    _currentEvent = id;
+                    _currentEvent = (int)res;
                     // Each event is taken to be one viewport wide. For example, index 2 in an 800
                     // px viewer scrolls to an offset of 1600.
                     _scrollContentEvents?.ScrollToHorizontalOffset(_currentEvent * _scrollContentEvents.ActualWidth);
