@@ -103,8 +103,8 @@ namespace RaldaVio.Launcher.Models.BugReport
                 using (var client = new HttpClient())
                 {
                     var response = await client.PostAsync(uri, content, cancelToken);
-                    var j = await response.Content.ReadAsStringAsync();
-                    Debugger.Log(response.StatusCode.ToString() + " " + j);
+                    var responseText = await response.Content.ReadAsStringAsync();
+                    Debugger.Log(response.StatusCode.ToString() + " " + responseText);
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
                         // Upload succeeded, so move on. StartUploadAsync then either sends the
@@ -115,7 +115,7 @@ namespace RaldaVio.Launcher.Models.BugReport
                     }
                     else {
                         IsBusy = false;
-                        EndUploadAction(UploadFileStatusType.FAIL_CONNECTION, "Fail upload files!\n" + j);
+                        EndUploadAction(UploadFileStatusType.FAIL_CONNECTION, "Fail upload files!\n" + responseText);
                     }
                 }
             }
@@ -133,11 +133,11 @@ namespace RaldaVio.Launcher.Models.BugReport
             _uploadProgressAction?.Invoke(((float)currBytes / (float)totalBytes)*100);
         }
 
-        private void ResponseForSendFilesBugReport(RequestState obj)
+        private void ResponseForSendFilesBugReport(RequestState state)
         {
             IsBusy = false;
             // Statuses other than SUCCESS and ERROR are ignored and do not invoke _endAction.
-            switch (obj.Status)
+            switch (state.Status)
             {
                 case RaldaVio.Launcher.Models.WebRquestClient.ResponseStatus.SUCCESS:
                     {
@@ -146,7 +146,7 @@ namespace RaldaVio.Launcher.Models.BugReport
                     break;
                 case RaldaVio.Launcher.Models.WebRquestClient.ResponseStatus.ERROR:
                     {
-                        EndUploadAction(UploadFileStatusType.ERROR, "Fail upload files!" + obj?.Error?.GetDescription());
+                        EndUploadAction(UploadFileStatusType.ERROR, "Fail upload files!" + state?.Error?.GetDescription());
                     }
                     break;
                 default:

@@ -23,10 +23,10 @@ namespace RaldaVio.Launcher.Models.Client
         public const string VR_FSW_FILE_NAME = "vr_client.dorranix";
 
         public const string VERSION_FILE_NAME = "version";
-        public const string MANAGED_FILDER_NAME = "Managed";
-        public const string CACHE_FILDER_NAME = "CACHE";
+        public const string MANAGED_FOLDER_NAME = "Managed";
+        public const string CACHE_FOLDER_NAME = "CACHE";
 
-        public const string GAME_FILDER_NAME = "Game";
+        public const string GAME_FOLDER_NAME = "Game";
 
         public PatchClient PatchConfig { get; private set; }
         public ClientType Type { get; private set; }
@@ -40,7 +40,7 @@ namespace RaldaVio.Launcher.Models.Client
         public string RemoteVersionsFile => PatchConfig?.GetVersionsFile(FTPBase);
         public string RemoteArchiveDir => PatchConfig?.GetArchiveFolder(FTPBase);
         public string ExeFile => $"{ClientDir}{Path.DirectorySeparatorChar}{PatchConfig?.AppToLaunch}";
-        public string GameDir => $"{ClientDir}{Path.DirectorySeparatorChar}{GAME_FILDER_NAME}";
+        public string GameDir => $"{ClientDir}{Path.DirectorySeparatorChar}{GAME_FOLDER_NAME}";
         public string ClientDir => $"{StorageDataHelper.ClientsFolder}{Path.DirectorySeparatorChar}{ClientTypeHelper.GetClientFolderAlias(Type)}";
         /// <summary>
         /// The data folder is the exe path with ".exe" replaced by "_Data", so ...\App.exe gives
@@ -48,7 +48,7 @@ namespace RaldaVio.Launcher.Models.Client
         /// </summary>
         private string DataDir => $"{ExeFile.Replace(".exe", "_Data")}";
         
-        public string ManagedDir => $"{DataDir}{Path.DirectorySeparatorChar}{MANAGED_FILDER_NAME}";
+        public string ManagedDir => $"{DataDir}{Path.DirectorySeparatorChar}{MANAGED_FOLDER_NAME}";
         #endregion
 
         #region Size
@@ -85,7 +85,7 @@ namespace RaldaVio.Launcher.Models.Client
         public bool IsCacheEmpty => DirectoryHelper.IsEmptyDir(CacheDir);
         public bool IsCacheDirExist => Directory.Exists(CacheDir);
 
-        public string CacheDir => $"{DataDir}{Path.DirectorySeparatorChar}{CACHE_FILDER_NAME}";
+        public string CacheDir => $"{DataDir}{Path.DirectorySeparatorChar}{CACHE_FOLDER_NAME}";
 
 
         #endregion
@@ -109,8 +109,7 @@ namespace RaldaVio.Launcher.Models.Client
 
                 var decryptionKey = SettingsManager.PATCH_VERSION_ENCRYPTION_PASSWORD;
                 if (string.IsNullOrEmpty(decryptionKey)) decryptionKey = "VERSION_ENCRYPTION_KEY_PLACEHOLDER";
-                var version = Rijndael.Decrypt(File.ReadAllText(VersionFile), decryptionKey);
-                return version;
+                return Rijndael.Decrypt(File.ReadAllText(VersionFile), decryptionKey);
             }
         }
 
@@ -269,15 +268,15 @@ namespace RaldaVio.Launcher.Models.Client
         /// </summary>
         public void PrepareClientDir()
         {
-            var clientsDir = new DirectoryInfo(ClientDir);
+            var clientDir = new DirectoryInfo(ClientDir);
 
-            if (!clientsDir.Exists)
+            if (!clientDir.Exists)
             {
-                DirectoryHelper.CreateDir(clientsDir);
+                DirectoryHelper.CreateDir(clientDir);
             }
-            else if(!DirectoryHelper.IsEmptyDir(clientsDir))
+            else if(!DirectoryHelper.IsEmptyDir(clientDir))
             {
-                DirectoryHelper.EmptyDir(clientsDir);
+                DirectoryHelper.EmptyDir(clientDir);
             }
         }
       

@@ -83,7 +83,7 @@ namespace RaldaVio.Launcher.Models.Client
 
         #endregion
 
-        #region Costructor
+        #region Constructor
 
         public RunControl()
         {

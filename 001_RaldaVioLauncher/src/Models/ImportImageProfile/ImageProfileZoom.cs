@@ -24,7 +24,7 @@ namespace RaldaVio.Launcher.Models.ImportImageProfile
 
         #endregion
 
-        #region Costructor
+        #region Constructor
 
         public ImageProfileZoom(ZoomElements elements)
         {
@@ -38,7 +38,7 @@ namespace RaldaVio.Launcher.Models.ImportImageProfile
                 return;
             }
 
-            _scrollHelper = new ScrollViewerMoveHelper(elements.ImageView, elements.ContentView, GetClipedGeometry);
+            _scrollHelper = new ScrollViewerMoveHelper(elements.ImageView, elements.ContentView, GetClippedGeometry);
             _scrollHelper.OnZoom += Zoom;
             _borderViewer = elements.ImagePreviewView;
         }
@@ -50,7 +50,7 @@ namespace RaldaVio.Launcher.Models.ImportImageProfile
         /// Circular crop clip centred at (105,105) with radius 95, so it spans 10 to 200 on both
         /// axes. A new geometry is built on every read.
         /// </summary>
-        private Geometry GetClipedGeometry => new EllipseGeometry()
+        private Geometry GetClippedGeometry => new EllipseGeometry()
         {
             Center = new Point()
             {
@@ -69,9 +69,9 @@ namespace RaldaVio.Launcher.Models.ImportImageProfile
             _scrollHelper?.UpdateZoom();
         }
 
-        private void Zoom(int obj)
+        private void Zoom(int delta)
         {
-            OnZoom?.Invoke(obj);
+            OnZoom?.Invoke(delta);
         }
 
         /// <summary>

@@ -43,9 +43,9 @@ namespace RaldaVio.Launcher.Models.LiveMap
             _scrollHelper.OnZoom += ZoomMiniMap;
         }
 
-        private void ZoomMiniMap(int obj)
+        private void ZoomMiniMap(int delta)
         {
-            OnZoom?.Invoke(obj);
+            OnZoom?.Invoke(delta);
         }
 
         public void UpdateZoom(float scale)

@@ -19,7 +19,7 @@ namespace RaldaVio.Launcher.Models.LogIn
 {
     public static class LogInControl
     {
-        public static CustomWebRequest TryLogIn(LoginDTO login = null, Action<RequestState> responce = null, bool tokenFromStorage = false, bool showMessage = true, bool sendLogInRequest = true)
+        public static CustomWebRequest TryLogIn(LoginDTO login = null, Action<RequestState> onResponse = null, bool tokenFromStorage = false, bool showMessage = true, bool sendLogInRequest = true)
         {
             try
             {
@@ -43,7 +43,7 @@ namespace RaldaVio.Launcher.Models.LogIn
                         Debugger.Log("User can`t login : " + res.Error.GetLogMessage());
                     }
 
-                    responce?.Invoke(res);
+                    onResponse?.Invoke(res);
                 };
 
                 string data = string.Empty;
@@ -75,9 +75,9 @@ namespace RaldaVio.Launcher.Models.LogIn
                     data = JsonConvert.SerializeObject(login);
                 }
 
-                CustomWebRequest vRequestItem = new CustomWebRequest();
-                vRequestItem.CreateRequest(type, Models.WebRquestClient.WebRequestType.POST, header: headers, data: data, responce: response);
-                return vRequestItem;
+                CustomWebRequest request = new CustomWebRequest();
+                request.CreateRequest(type, Models.WebRquestClient.WebRequestType.POST, header: headers, data: data, response: response);
+                return request;
             }
             catch (Exception e)
             {
@@ -87,7 +87,7 @@ namespace RaldaVio.Launcher.Models.LogIn
             return null;
         }
         
-        public static CustomWebRequest TryLogInAsGuest(Action<RequestState> responce = null, bool showMessage = true, bool sendLogInRequest = true)
+        public static CustomWebRequest TryLogInAsGuest(Action<RequestState> onResponse = null, bool showMessage = true, bool sendLogInRequest = true)
         {
             try
             {
@@ -111,12 +111,12 @@ namespace RaldaVio.Launcher.Models.LogIn
                         
                         Debugger.Log("User can`t as Guest : " + res.Error.GetLogMessage());
                     }
-                    responce?.Invoke(res);
+                    onResponse?.Invoke(res);
                 };
                 
-                CustomWebRequest vRequestItem = new CustomWebRequest();
-                vRequestItem.CreateRequest(RequestUrlType.LOG_IN_AS_GUEST, Models.WebRquestClient.WebRequestType.GET, responce: response);
-                return vRequestItem;
+                CustomWebRequest request = new CustomWebRequest();
+                request.CreateRequest(RequestUrlType.LOG_IN_AS_GUEST, Models.WebRquestClient.WebRequestType.GET, response: response);
+                return request;
             }
             catch (Exception e)
             {

@@ -433,8 +433,8 @@ namespace RaldaVio.Launcher.Models.Patch
                 {
                     percentageCompletedText = percentageCompleted.ToString() + " %";
                 }
-                var textP = ChangeFormat(currentFileSize, 2) + "/" + ChangeFormat(totalFileSize, 2) + " | " + ChangeFormat(_downloadSpeed, 2) + "/s | " + percentageCompletedText + " | DOWNLOADING " + CurrentClient.ToString() + " PATCH FILE";
-                PatchProgressValue(PatchProcessType.DOWNLOADING_PATCH_FILES, percentageCompleted, textP, 0, 100);
+                var title = ChangeFormat(currentFileSize, 2) + "/" + ChangeFormat(totalFileSize, 2) + " | " + ChangeFormat(_downloadSpeed, 2) + "/s | " + percentageCompletedText + " | DOWNLOADING " + CurrentClient.ToString() + " PATCH FILE";
+                PatchProgressValue(PatchProcessType.DOWNLOADING_PATCH_FILES, percentageCompleted, title, 0, 100);
             }));
         }
 

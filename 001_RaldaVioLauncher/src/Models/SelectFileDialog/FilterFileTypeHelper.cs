@@ -8,12 +8,12 @@ namespace RaldaVio.Launcher.Models.SelectFileDialog
 
             for (int i = 0x01; i < 0x09; i++)
             {
-                FilterFileType _filter = (FilterFileType)i;
-                if (System.Enum.IsDefined(typeof(FilterFileType), _filter))
+                FilterFileType filterFlag = (FilterFileType)i;
+                if (System.Enum.IsDefined(typeof(FilterFileType), filterFlag))
                 {
-                    if (filter.HasFlag(_filter) || filter == FilterFileType.ALL)
+                    if (filter.HasFlag(filterFlag) || filter == FilterFileType.ALL)
                     {
-                        filterAlias += $"{_filter.GetFilterName()} ({_filter.GetFilterExtensions()})|{_filter.GetFilterExtensions()}|";
+                        filterAlias += $"{filterFlag.GetFilterName()} ({filterFlag.GetFilterExtensions()})|{filterFlag.GetFilterExtensions()}|";
                     }
                 }
             }

@@ -26,8 +26,8 @@ namespace RaldaVio.Launcher.Models.UpdateApp
         {
             //Decompress file name
             byte[] bytes = new byte[sizeof(int)];
-            int Readed = ReadAll(zipStream, bytes);
-            if (Readed < sizeof(int))
+            int bytesRead = ReadAll(zipStream, bytes);
+            if (bytesRead < sizeof(int))
                 return false;
 
             int iNameLen = BitConverter.ToInt32(bytes, 0);
@@ -113,7 +113,7 @@ namespace RaldaVio.Launcher.Models.UpdateApp
             int iDirLen = sInDir[sInDir.Length - 1] == Path.DirectorySeparatorChar ? sInDir.Length : sInDir.Length + 1;
 
             using (FileStream outFile = new FileStream(sOutFile, FileMode.Create, FileAccess.Write, FileShare.None))
-            using (GZipStream str = new GZipStream(outFile, CompressionMode.Compress))
+            using (GZipStream zipStream = new GZipStream(outFile, CompressionMode.Compress))
                 foreach (string sFilePath in sFiles)
                 {
                     string sRelativePath = sFilePath.Substring(iDirLen);
@@ -121,7 +121,7 @@ namespace RaldaVio.Launcher.Models.UpdateApp
                     {
                         progress(sRelativePath);
                     }
-                    CompressFile(sInDir, sRelativePath, str);
+                    CompressFile(sInDir, sRelativePath, zipStream);
                 }
         }
 

@@ -6,7 +6,7 @@ namespace RaldaVio.Launcher.Models.UpdateApp
     [Serializable]
     public class UpdateAppArgs
     {
-        private const string CHAR_SIPARATOR = "|";
+        private const string CHAR_SEPARATOR = "|";
         public int RevisionArgs;
         public string UninstallRegKey;
         public string LauncherArchiveUrl;
@@ -21,16 +21,16 @@ namespace RaldaVio.Launcher.Models.UpdateApp
 
         public override string ToString()
         {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes($"{RevisionArgs}{CHAR_SIPARATOR}" +
-                                                                 $"{UninstallRegKey}{CHAR_SIPARATOR}" +
-                                                                 $"{LauncherArchiveUrl}{CHAR_SIPARATOR}" +
-                                                                 $"{LauncherDir}{CHAR_SIPARATOR}" +
-                                                                 $"{LauncherName}{CHAR_SIPARATOR}" +
-                                                                 $"{Version}{CHAR_SIPARATOR}" +
-                                                                 $"{LogsDirName}{CHAR_SIPARATOR}" +
-                                                                 $"{TempDirName}{CHAR_SIPARATOR}" +
-                                                                 $"{PublisherName}{CHAR_SIPARATOR}" +
-                                                                 $"{ProductName}{CHAR_SIPARATOR}" +
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes($"{RevisionArgs}{CHAR_SEPARATOR}" +
+                                                                 $"{UninstallRegKey}{CHAR_SEPARATOR}" +
+                                                                 $"{LauncherArchiveUrl}{CHAR_SEPARATOR}" +
+                                                                 $"{LauncherDir}{CHAR_SEPARATOR}" +
+                                                                 $"{LauncherName}{CHAR_SEPARATOR}" +
+                                                                 $"{Version}{CHAR_SEPARATOR}" +
+                                                                 $"{LogsDirName}{CHAR_SEPARATOR}" +
+                                                                 $"{TempDirName}{CHAR_SEPARATOR}" +
+                                                                 $"{PublisherName}{CHAR_SEPARATOR}" +
+                                                                 $"{ProductName}{CHAR_SEPARATOR}" +
                                                                  $"{IconFileName}"));
         }
     }

@@ -205,10 +205,10 @@ namespace RaldaVio.Launcher.Models.UpdateApp
                 _remoteVersionOfUpdateApp = TryParseVersion(e?.Result);
             }
 
-            TryUpdateUpadateApp();
+            TryUpdateUpdateApp();
         }
 
-        private void TryUpdateUpadateApp()
+        private void TryUpdateUpdateApp()
         {
             if (IsNeedUpdateUpdateApp)
             {

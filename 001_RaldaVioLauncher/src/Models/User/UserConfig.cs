@@ -14,7 +14,7 @@ namespace RaldaVio.Launcher.Models.User
         public SignedUserInfo SignInUserInfo { get; set; }
 
         public static bool IsEmpty => Instance == null || Instance.SignInUserInfo == null;
-        public static bool IsUserLoggedIn => !IsEmpty && !Instance.SignInUserInfo.IsEmpty ? true : false;
+        public static bool IsUserLoggedIn => !IsEmpty && !Instance.SignInUserInfo.IsEmpty;
 
         public static SignInType GetSignInType => IsEmpty ? SignInType.NONE : Instance.SignInUserInfo.TypeSignIn;
         public static string Token => !IsUserLoggedIn ? "" : Instance.SignInUserInfo?.Token;

@@ -28,15 +28,15 @@ namespace RaldaVio.Launcher.Models.WebRequestClient
 		/// value. data is sent as it is when a string, otherwise as JSON. userState is unused.
 		/// </summary>
 		public void CreateRequest(RequestUrlType type, WebRequestType method, List<KeyValuePair<string, string>> query = null,
-			List<KeyValuePair<string, string>> header = null, object data = null, Action<RequestState> responce = null, object userState = null)
+			List<KeyValuePair<string, string>> header = null, object data = null, Action<RequestState> response = null, object userState = null)
 		{
 			SynchronizationContext context = SynchronizationContext.Current;
 			CancellationTokenSource cancel = _cancel;
 			Interlocked.Increment(ref _sending);
 			Send(type, method, query, header, data, cancel, state =>
 			{
-				if (context == null) Finish(cancel, state, responce);
-				else context.Post(s => Finish(cancel, state, responce), null);
+				if (context == null) Finish(cancel, state, response);
+				else context.Post(s => Finish(cancel, state, response), null);
 			});
 		}
 
@@ -47,7 +47,7 @@ namespace RaldaVio.Launcher.Models.WebRequestClient
 			_sending = 0;
 		}
 
-		private void Finish(CancellationTokenSource cancel, RequestState state, Action<RequestState> responce)
+		private void Finish(CancellationTokenSource cancel, RequestState state, Action<RequestState> response)
 		{
 			if (cancel.IsCancellationRequested)
 			{
@@ -55,7 +55,7 @@ namespace RaldaVio.Launcher.Models.WebRequestClient
 			}
 
 			Interlocked.Decrement(ref _sending);
-			responce?.Invoke(state);
+			response?.Invoke(state);
 		}
 
 		private static async void Send(RequestUrlType type, WebRequestType method, List<KeyValuePair<string, string>> query,

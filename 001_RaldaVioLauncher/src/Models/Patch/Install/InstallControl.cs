@@ -104,8 +104,8 @@ namespace RaldaVio.Launcher.Models.Patch.Install
             try
             {
                 (string lastVersion, string allVersions) = GetVersionInfo(e.Result);
-                string remoteArchiveDirectory = _currentClientInfo.RemoteArchiveDir + lastVersion + ".dorranix";
-                _fileDownloader = new FtpDownloadHelper(new Uri(remoteArchiveDirectory), GetPathToArchiveInTempFolder);
+                string remoteArchiveFile = _currentClientInfo.RemoteArchiveDir + lastVersion + ".dorranix";
+                _fileDownloader = new FtpDownloadHelper(new Uri(remoteArchiveFile), GetPathToArchiveInTempFolder);
                 _fileDownloader.OnProgress += DownloadFileProgress;
                 _fileDownloader.OnCompleted += DownloadFileCompleted;
                 _fileDownloader.OnError += DownloadFileError;
@@ -117,7 +117,7 @@ namespace RaldaVio.Launcher.Models.Patch.Install
                             " Remote versions is [" + allVersions + "]\n" +
                             " Client size is [" + ChangeFormat(_fileDownloader.FileSize, 2) + "]\n" +
                             "]");
-                Debugger.Log("Start download [" + CurrentClient.ToString() + "] client [" + SerialiseHelper.Serialise(remoteArchiveDirectory) + "]");
+                Debugger.Log("Start download [" + CurrentClient.ToString() + "] client [" + SerialiseHelper.Serialise(remoteArchiveFile) + "]");
                 _fileDownloader.TryDwonload();
             }
             catch (Exception exception)
@@ -195,17 +195,17 @@ namespace RaldaVio.Launcher.Models.Patch.Install
 
         private void DownloadFileProgress(int speed, long byteReceived, long allBytes, int percent)
         {
-            string p = "0";
+            string percentText = "0";
             if(percent < 10)
             {
-                p = " " + percent.ToString() + " %";
+                percentText = " " + percent.ToString() + " %";
             }
             else
             {
-                p = percent.ToString() + " %";
+                percentText = percent.ToString() + " %";
             }
             
-            string title = ChangeFormat(byteReceived, 2) + "/" + ChangeFormat(allBytes, 2) + " | " + ChangeFormat(speed, 2) + "/s | " + p +" | DOWNLOADING " + CurrentClient.ToString() + " CLIENT";
+            string title = ChangeFormat(byteReceived, 2) + "/" + ChangeFormat(allBytes, 2) + " | " + ChangeFormat(speed, 2) + "/s | " + percentText +" | DOWNLOADING " + CurrentClient.ToString() + " CLIENT";
             InstallProgressValue(InstallProcessType.DOWNLOADING, percent, title);
         }
 
@@ -223,12 +223,12 @@ namespace RaldaVio.Launcher.Models.Patch.Install
             _compressor.UnZipFiles(outputDir);
         }
 
-        private void DecompressError(string obj)
+        private void DecompressError(string message)
         {
             ProcessType = InstallProcessType.NONE;
             Application.Current?.Dispatcher?.BeginInvoke(new Action(() =>
             {
-                MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs(obj, MessageLevelType.ERROR));
+                MainWindowViewModel.Instance?.ShowPopUp(PopUpType.ALERT_MESSAGE, new AlertMessageArgs(message, MessageLevelType.ERROR));
             }));
         }
 
@@ -236,17 +236,17 @@ namespace RaldaVio.Launcher.Models.Patch.Install
         {
             FileInfo file = new FileInfo(fileName);
             
-            string p = "0";
+            string percentText = "0";
             if(detailProgress < 10)
             {
-                p = "  " + detailProgress.ToString() + "%";
+                percentText = "  " + detailProgress.ToString() + "%";
             }
             else
             {
-                p = detailProgress.ToString() + "%";
+                percentText = detailProgress.ToString() + "%";
             }
 
-            string title = file.Name + " | " + p + " | UNPACKING " + CurrentClient.ToString() + " CLIENT";
+            string title = file.Name + " | " + percentText + " | UNPACKING " + CurrentClient.ToString() + " CLIENT";
             
             InstallProgressValue(InstallProcessType.EXTRACTING, progress, title);
         }
