@@ -29,9 +29,7 @@ namespace RaldaVio.Launcher.ViewModels.Designer
                 });
             }
             foreach(var player in tempPlayersList) {
-                var tempPlayerViewModel = new LiveMapTeleportViewModel(player.LastPositionInVR);
-
-                MapTeleportsContainer.Add(tempPlayerViewModel);
+                MapTeleportsContainer.Add(new LiveMapTeleportViewModel(player.LastPositionInVR));
             }
         }
     }

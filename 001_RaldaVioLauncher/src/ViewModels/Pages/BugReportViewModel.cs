@@ -205,7 +205,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         }
 
         /// <summary>
-        /// All attach files ViwModel
+        /// All attach files ViewModel
         /// </summary>
         public AttachFilesViewModel AttachFiles
         {
@@ -395,7 +395,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
 
         
         /// <summary>
-        /// This action will execute al end of creating bug report
+        /// This action will execute at the end of creating bug report
         /// </summary>
         /// <param name="obj">Current status of request</param>
         private void ResponseForCreateBugReport(RequestState obj)
@@ -446,7 +446,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         }
 
         /// <summary>
-        /// This action will execute al in progress of uploading files
+        /// This action will execute while uploading files
         /// </summary>
         /// <param name="progress">Value of current progress</param>
         private void UploadProgress(float progress)

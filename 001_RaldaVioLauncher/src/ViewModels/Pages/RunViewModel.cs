@@ -58,7 +58,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             | LauncherStatusType.PATCHING_CLIENT
             | LauncherStatusType.RUNNING_CLIENT
             | LauncherStatusType.CLIENT_IS_RUN;
-        private const LauncherStatusType CHECK_IS_CAN_CHEKING = LauncherStatusType.CLIENT_IS_RUN
+        private const LauncherStatusType CHECK_IS_CAN_CHECKING = LauncherStatusType.CLIENT_IS_RUN
             | LauncherStatusType.READY_TO_LOG_IN
             | LauncherStatusType.READY_TO_LAUNCH;
 
@@ -402,7 +402,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             // only while the status is CLIENT_IS_RUN, READY_TO_LOG_IN or READY_TO_LAUNCH, never
             // during an install, patch or pending launch. This holds only while each status is a
             // single distinct bit.
-            if (!CHECK_IS_CAN_CHEKING.HasFlag(LauncherStatus))
+            if (!CHECK_IS_CAN_CHECKING.HasFlag(LauncherStatus))
                 return;
 
             if (IsNeedInstall)

@@ -38,8 +38,8 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
         /// Countdown length in milliseconds. It is also the progress bar maximum, so ProgressValue
         /// counts down from 3000 to 0.
         /// </summary>
-        private const double MAX_TIMER_MILISECONDS = 3000D;
-        private TimeSpan _timerDuration = TimeSpan.FromMilliseconds(MAX_TIMER_MILISECONDS);
+        private const double MAX_TIMER_MILLISECONDS = 3000D;
+        private TimeSpan _timerDuration = TimeSpan.FromMilliseconds(MAX_TIMER_MILLISECONDS);
         private TimeSpan _timerValue;
         private DispatcherTimer _timer;
         #endregion
@@ -215,7 +215,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
         {
             // Because the maximum equals the countdown length, the progress value maps one to one
             // onto the remaining milliseconds.
-            get => MAX_TIMER_MILISECONDS;
+            get => MAX_TIMER_MILLISECONDS;
         }
 
         /// <summary>

@@ -207,14 +207,14 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 
 				var fileData = File.ReadAllBytes(PathToImage);
 
-				var s = new MemoryStream();
-				s.Write(fileData, 0, fileData.Length);
+				var imageStream = new MemoryStream();
+				imageStream.Write(fileData, 0, fileData.Length);
 				// Write leaves the position at the end; the decoder reads from the current
 				// position, so rewind first.
-				s.Seek(0, SeekOrigin.Begin);
+				imageStream.Seek(0, SeekOrigin.Begin);
 				var image = new BitmapImage();
 				image.BeginInit();
-				image.StreamSource = s;
+				image.StreamSource = imageStream;
 				image.EndInit();
 				SelectedImage = image;
 			}

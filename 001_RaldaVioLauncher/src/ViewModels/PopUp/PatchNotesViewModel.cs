@@ -87,14 +87,14 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 
 		public MemoryStream GetStream(string value)
 		{
-			var byteArray = new MemoryStream();
+			var stream    = new MemoryStream();
 			// The writer is not disposed because that would close the stream handed back to the
 			// caller.
-			var writer    = new StreamWriter(byteArray);
+			var writer    = new StreamWriter(stream);
 			writer.Write(value);
 			writer.Flush();
-			byteArray.Position = 0;
-			return byteArray;
+			stream.Position = 0;
+			return stream;
 		}
 	}
 }

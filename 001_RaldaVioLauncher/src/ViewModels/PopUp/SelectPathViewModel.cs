@@ -229,11 +229,11 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 		{
 			// Each binary unit suffix is renamed with a leading space: MiB to " Mb", KiB to " Kb",
 			// GiB to " Gb", TiB to " TB".
-			string v = Utility.FormatSizeBinary(value, dec).Replace("MiB", " Mb");
-			v = v.Replace("KiB", " Kb");
-			v = v.Replace("GiB", " Gb");
-			v = v.Replace("TiB", " TB");
-			return v;
+			string sizeText = Utility.FormatSizeBinary(value, dec).Replace("MiB", " Mb");
+			sizeText = sizeText.Replace("KiB", " Kb");
+			sizeText = sizeText.Replace("GiB", " Gb");
+			sizeText = sizeText.Replace("TiB", " TB");
+			return sizeText;
 		}
 
 		#endregion

@@ -158,9 +158,9 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
         /// The selection view is stored before Info, so bindings refreshed by the Info change
         /// already see it. TryLoadIcon reads Info.Id and Info.Type, so a null info throws here.
         /// </summary>
-        public void Init(AvatarInfo info, AvatarSelectionViewModel _avatarSelectionViewModel)
+        public void Init(AvatarInfo info, AvatarSelectionViewModel avatarSelectionViewModel)
         {
-            _selectionViewRef = _avatarSelectionViewModel;
+            _selectionViewRef = avatarSelectionViewModel;
             Info = info;
             TryLoadIcon();
         }

@@ -45,13 +45,13 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
             }
         }
 
-        string avatarDesription;
-        public string AvatarDesription { get => avatarDesription; 
+        string avatarDescription;
+        public string AvatarDesription { get => avatarDescription; 
             set
             {
-                if (string.Equals(avatarDesription, value))
+                if (string.Equals(avatarDescription, value))
                     return;
-                avatarDesription = value;
+                avatarDescription = value;
                 OnPropertyChanged();
             }
         }
@@ -219,7 +219,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                             IsBlockchainAvatarSelected = true;
                             break;
                     }
-                    CahngeAvatarType();
+                    ChangeAvatarType();
                 });
             }
         }
@@ -241,7 +241,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                     }
 
                     _selectedAvatarType = (AvatarType)res;
-                    CahngeAvatarType();
+                    ChangeAvatarType();
                 });
             }
         }
@@ -303,7 +303,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                     IsCanUseThisAvatarRequest = true;
                     var request = new Models.WebRequestClient.CustomWebRequest();
                     var url = _selectedAvatar.GetInfo();
-                    // Query keys carry their own "?" or "&" prefix, as in CahngeAvatarType.
+                    // Query keys carry their own "?" or "&" prefix, as in ChangeAvatarType.
                     var param = new List<KeyValuePair<string, string>>
                     {
                         new KeyValuePair<string, string>("?ModelAvatarUrl=", url),
@@ -373,7 +373,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
         /// ResetContainer drops items fetched earlier, so every switch to a server-backed type
         /// fetches the list again.
         /// </summary>
-        void CahngeAvatarType()
+        void ChangeAvatarType()
         {
             ResetContainer();
 
@@ -421,7 +421,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
         void LoadCollectionDone(RequestState obj)
         {
             // Set on every outcome so the loading state always ends. On error, the items stay
-            // collapsed as CahngeAvatarType left them.
+            // collapsed as ChangeAvatarType left them.
             IsCollectionLoaded = true;
             switch (obj.Status)
             {

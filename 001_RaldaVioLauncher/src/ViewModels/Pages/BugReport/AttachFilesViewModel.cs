@@ -71,7 +71,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.BugReport
 
         #endregion
         
-        #region - - - - - Contructor - - - - -
+        #region - - - - - Constructor - - - - -
 
         /// <summary>
         /// Files stays null here. It must be assigned before AddFiles or Reload, which dereference
@@ -165,7 +165,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.BugReport
                 return true;
             }
 
-            var largeFiles = new List<string>();
+            var rejectedFiles = new List<string>();
             for (int i = 0; i < selectedFiles.Count; i++)
             {
                 var file = selectedFiles[i];
@@ -175,22 +175,22 @@ namespace RaldaVio.Launcher.ViewModels.Pages.BugReport
                 // Integer division truncates: 11,000,000 bytes / 1048576 = 10, which passes, while
                 // 11,534,336 bytes gives 11 and is rejected.
                 if (file.Length / 1048576 <= MAX_SIZE_OF_FILE && !isFileHasName) continue;
-                largeFiles.Add(file.Name);
+                rejectedFiles.Add(file.Name);
                 // This removes from the caller's list in place. i-- re-checks the item that
                 // shifted into this slot.
                 selectedFiles.RemoveAt(i);
                 i--;
             }
 
-            if (largeFiles.Count > 0)
+            if (rejectedFiles.Count > 0)
             {
-                string files = "Some files are too large or have same name:\n\n";
-                foreach (string name in largeFiles)
+                string message = "Some files are too large or have same name:\n\n";
+                foreach (string name in rejectedFiles)
                 {
-                    files += name + "\n";
+                    message += name + "\n";
                 }
 
-                MessageBox.Show(files, "Can`t add some files!!!");
+                MessageBox.Show(message, "Can`t add some files!!!");
             }
 
             if (selectedFiles.Count <= 0) return false;

@@ -46,17 +46,17 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Events
             }
         }
 
-        private bool _isEventLoaded;
-        public bool IsEventLoaded
+        private bool _isEventLoading;
+        public bool IsEventLoading
         {
-            get => _isEventLoaded;
+            get => _isEventLoading;
             set
             {
-                if (_isEventLoaded == value)
+                if (_isEventLoading == value)
                     return;
 
-                _isEventLoaded = value;
-                OnPropertyChanged(nameof(IsEventLoaded));
+                _isEventLoading = value;
+                OnPropertyChanged(nameof(IsEventLoading));
             }
         }
 
@@ -97,27 +97,26 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Events
             // The fixed credentials are sent only if the server asks for them.
             client.DownloadDataAsync(fileUri);
 
-            IsEventLoaded = true;
+            IsEventLoading = true;
         }
 
         private void ImageDownloadComplete(object sender, DownloadDataCompletedEventArgs e)
         {
             if (e.Error != null)
             {
-                IsEventLoaded = false;
+                IsEventLoading = false;
                 return;
             }
 
             if (e.Result == null || e.Result.Length == 0)
             {
-                IsEventLoaded = false;
+                IsEventLoading = false;
                 return;
             }
                 
-            var converter = new ConvertImageHelper();
-            Source = converter.TryConvertImage(e.Result);
+            Source = new ConvertImageHelper().TryConvertImage(e.Result);
 
-            IsEventLoaded = false;
+            IsEventLoading = false;
         }
     }
 }

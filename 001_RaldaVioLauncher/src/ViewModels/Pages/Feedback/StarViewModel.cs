@@ -26,7 +26,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Feedback
         /// </summary>
         private Color _defaultColor = Color.FromRgb(66, 66, 66); 
         private Color _strokeColor = Color.FromRgb(41, 215, 250);
-        private Color _filltColor = Color.FromRgb(47, 103, 118);
+        private Color _fillColor = Color.FromRgb(47, 103, 118);
         
         public SolidColorBrush StarFill
         {
@@ -107,7 +107,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Feedback
             if (isActive)
             {
                 IsActive = true;
-                SetFillColor(_filltColor);
+                SetFillColor(_fillColor);
             }
             else
             {

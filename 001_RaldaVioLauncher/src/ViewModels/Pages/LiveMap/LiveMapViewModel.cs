@@ -121,7 +121,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                 // 0.4 and MaxZoom 2: Scale 1 gives ((1-2)*-1+0.4)*2 = 2.8, Scale 2 gives 0.8, and
                 // Scale 0.4 gives 4.0.
                 ItemsZoom = ((Scale - MaxZoom) * -1 + MinZoom) * 2;
-                _mapConttrol?.UpdateZoom(Scale);
+                _mapControl?.UpdateZoom(Scale);
                 OnPropertyChanged();
             }
         }
@@ -142,7 +142,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
             }
         }
 
-        private LiveMapControl _mapConttrol;
+        private LiveMapControl _mapControl;
         
         private const string PATH_TO_MAP_SOURCE = "pack://application:,,,/Images/RaldaVioMap.jpg";
 
@@ -177,11 +177,11 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                     // stays null, so the next LoadPage tries again.
                     if (!(res is MapElements mapElements) || mapElements.IsEmpty) { return; }
 
-                    _mapConttrol = new LiveMapControl(mapElements);
-                    _mapConttrol.OnZoom += ZoomMap;
+                    _mapControl = new LiveMapControl(mapElements);
+                    _mapControl.OnZoom += ZoomMap;
                     // Apply the stored Scale right away so a new control starts at the current
                     // zoom.
-                    _mapConttrol?.UpdateZoom(Scale);
+                    _mapControl?.UpdateZoom(Scale);
 
                     // The map image is decoded off the UI thread. Freeze makes the bitmap usable
                     // from the UI thread that renders it.
@@ -220,7 +220,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                     if (Scale <= MinZoom) { Scale = MinZoom; }
                     ItemsZoom = ((Scale - MaxZoom) * -1 + MinZoom) * 2;
 
-                    _mapConttrol?.UpdateZoom(Scale);
+                    _mapControl?.UpdateZoom(Scale);
                 });
         
         public ICommand ZoomOut 
@@ -231,7 +231,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                     Scale += 0.1f;
                     if (Scale >= MaxZoom) { Scale = MaxZoom; }
                     ItemsZoom = ((Scale - MaxZoom) * -1 + MinZoom) * 2;
-                    _mapConttrol?.UpdateZoom(Scale);
+                    _mapControl?.UpdateZoom(Scale);
                 });
 
         public ICommand Refresh
@@ -272,7 +272,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                 else { Scale -= 0.1f; }
             }
             ItemsZoom = ((Scale - MaxZoom) * -1 + MinZoom) * 2;
-            _mapConttrol?.UpdateZoom(Scale);
+            _mapControl?.UpdateZoom(Scale);
         }
 
         /// <summary>

@@ -91,8 +91,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.News
                         (pageUri.Scheme != System.Uri.UriSchemeHttp && pageUri.Scheme != System.Uri.UriSchemeHttps))
                         return;
 
-                    var psi = new ProcessStartInfo(NewsPageUrl);
-                    Process.Start(psi);
+                    Process.Start(new ProcessStartInfo(NewsPageUrl));
                 });
             }
         }

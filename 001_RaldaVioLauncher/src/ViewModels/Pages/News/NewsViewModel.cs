@@ -83,12 +83,12 @@ namespace RaldaVio.Launcher.ViewModels.Pages.News
             IsLoadedNews = false;
             _isStartLoad = true;
             WebClient wClient = new WebClient();
-            wClient.DownloadStringCompleted += EventsListDownloadComplete;
+            wClient.DownloadStringCompleted += NewsListDownloadComplete;
             wClient.Credentials = new NetworkCredential("anonymous", "none");
             wClient.DownloadStringAsync(new Uri(newsListFileUrl));
         }
 
-        private void EventsListDownloadComplete(object sender, DownloadStringCompletedEventArgs e)
+        private void NewsListDownloadComplete(object sender, DownloadStringCompletedEventArgs e)
         {
             if(e.Error != null)
                 return;
@@ -105,8 +105,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.News
             }
             foreach (NewsItem item in newsList.News)
             {
-                NewsItemViewModel model = new NewsItemViewModel(item);
-                Container.Add(model);
+                Container.Add(new NewsItemViewModel(item));
             }
             _isStartLoad = false;
             IsLoadedNews = true;

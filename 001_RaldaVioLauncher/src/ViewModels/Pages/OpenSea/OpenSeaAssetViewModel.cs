@@ -20,7 +20,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.OpenSea
         bool _isSelected;
         BitmapImage _imageUrl;
 
-        OpenSeaAssetInfo _openInfo;
+        OpenSeaAssetInfo _assetInfo;
 
         OpenSeaAsset _openSeaAsset;
         OpenSeaAssetInfoElements _openSeaElements;
@@ -83,13 +83,13 @@ namespace RaldaVio.Launcher.ViewModels.Pages.OpenSea
 
         public OpenSeaAssetInfo AssetInfo
         {
-            get => _openInfo;
+            get => _assetInfo;
             set
             {
-                if (Equals(_openInfo, value))
+                if (Equals(_assetInfo, value))
                     return;
 
-                _openInfo = value;
+                _assetInfo = value;
                 OnPropertyChanged(nameof(PageLoaded));
                 OnPropertyChanged(nameof(OpenInfo));
                 OnPropertyChanged(nameof(AssetInfo));

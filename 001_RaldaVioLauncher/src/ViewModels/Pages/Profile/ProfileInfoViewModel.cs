@@ -292,11 +292,11 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
         public void UpdateUserPosInVR()
         {
             // A user with no position shows zeros, not the previous user's position.
-            Vector3DTO lastPostionInVr = UserConfig.Instance?.LastPostionInVR ?? new Vector3DTO();
+            Vector3DTO lastPositionInVr = UserConfig.Instance?.LastPostionInVR ?? new Vector3DTO();
 
-            LocationX = lastPostionInVr.GetX().ToString();
-            LocationY = lastPostionInVr.GetY().ToString();
-            LocationZ = lastPostionInVr.GetZ().ToString();
+            LocationX = lastPositionInVr.GetX().ToString();
+            LocationY = lastPositionInVr.GetY().ToString();
+            LocationZ = lastPositionInVr.GetZ().ToString();
         }
 
         void TryLoadProfileImage()

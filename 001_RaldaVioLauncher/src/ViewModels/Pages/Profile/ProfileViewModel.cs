@@ -80,8 +80,8 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
             if (string.IsNullOrEmpty(UserConfig.Instance.GetOpenSeaWallet))
                 return;
 
-            NethereumContract getBalance = new NethereumContract();
-            string balance = await getBalance.GetCubeCount(UserConfig.Instance.GetOpenSeaWallet);
+            NethereumContract contract = new NethereumContract();
+            string balance = await contract.GetCubeCount(UserConfig.Instance.GetOpenSeaWallet);
 
             // Drops the last 8 characters of the returned digits, e.g. "1234567890" becomes "12".
             // Eight or fewer characters are shown unchanged.

@@ -124,26 +124,26 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap.World
         private bool _isLoadDescription = false;
         private WorldMapDescriptionViewDTO _description = null;
         
-        private string _descriptionAlias = string.Empty;
+        private string _nameAlias = string.Empty;
         public string NameAlias
+        {
+            get => _nameAlias;
+            set 
+            {
+                if (string.Equals(_nameAlias, value, StringComparison.Ordinal)) { return; }
+                _nameAlias = value;
+                OnPropertyChanged();
+            }
+        }
+        
+        private string _descriptionAlias = string.Empty;
+        public string DescriptionAlias
         {
             get => _descriptionAlias;
             set 
             {
                 if (string.Equals(_descriptionAlias, value, StringComparison.Ordinal)) { return; }
                 _descriptionAlias = value;
-                OnPropertyChanged();
-            }
-        }
-        
-        private string _description2Alias = string.Empty;
-        public string DescriptionAlias
-        {
-            get => _description2Alias;
-            set 
-            {
-                if (string.Equals(_description2Alias, value, StringComparison.Ordinal)) { return; }
-                _description2Alias = value;
                 OnPropertyChanged();
             }
         }
@@ -243,7 +243,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap.World
             // The base URL and the pattern are joined before formatting, so bundle id 42 gives
             // "<BundlesBaseURL>assetBundles/42.png". Any braces in the base URL would also be read
             // as format items.
-            var pathToResolution = string.Format(App.Config.API.BundlesBaseURL + BUNDLE_URL_KEYWORD, _bundleId);
+            var previewUrl = string.Format(App.Config.API.BundlesBaseURL + BUNDLE_URL_KEYWORD, _bundleId);
 
             var loadPreviewClient = new WebClient
             {
@@ -257,7 +257,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap.World
             // download. If that is the UI thread, setting PreviewImage in the handler is done
             // there.
             loadPreviewClient.DownloadDataCompleted += LoadPreviewClient_DownloadDataCompleted;
-            loadPreviewClient.DownloadDataAsync(new Uri(pathToResolution));
+            loadPreviewClient.DownloadDataAsync(new Uri(previewUrl));
         }
 
         private void LoadPreviewClient_DownloadDataCompleted(object sender, DownloadDataCompletedEventArgs e)
