@@ -74,7 +74,7 @@ namespace RaldaVio.Launcher.Helpers
             _downloadThread = null;
         }
 
-        public void TryDwonload()
+        public void TryDownload()
         {
             _downloadThread = new Thread(DownloadFile)
             {

@@ -1,4 +1,4 @@
-using RaldaVio.Launcher.Models.WebRquestClient;
+using RaldaVio.Launcher.Models.WebRequestClient;
 using System.Collections.Generic;
 
 namespace RaldaVio.Launcher.Helpers

@@ -1,6 +1,5 @@
 using RaldaVio.Launcher.Helpers;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Core.Logger;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +31,7 @@ namespace RaldaVio.Launcher.Models.BugReport
         /// <summary>
         /// Resets the index, so each call starts again from the first file.
         /// </summary>
-        public void UpladiFiles(int reportId, List<string> filesUrl, Action<UploadFileStatus> endUpload, Action<float> uploadProgress)
+        public void UploadFiles(int reportId, List<string> filesUrl, Action<UploadFileStatus> endUpload, Action<float> uploadProgress)
         {
             _uploadFiles = filesUrl;
             _endAction = endUpload;
@@ -139,12 +138,12 @@ namespace RaldaVio.Launcher.Models.BugReport
             // Statuses other than SUCCESS and ERROR are ignored and do not invoke _endAction.
             switch (state.Status)
             {
-                case RaldaVio.Launcher.Models.WebRquestClient.ResponseStatus.SUCCESS:
+                case RaldaVio.Launcher.Models.WebRequestClient.ResponseStatus.SUCCESS:
                     {
                         EndUploadAction(UploadFileStatusType.DONE, "Report send to Admin!");
                     }
                     break;
-                case RaldaVio.Launcher.Models.WebRquestClient.ResponseStatus.ERROR:
+                case RaldaVio.Launcher.Models.WebRequestClient.ResponseStatus.ERROR:
                     {
                         EndUploadAction(UploadFileStatusType.ERROR, "Fail upload files!" + state?.Error?.GetDescription());
                     }

@@ -9,7 +9,6 @@ using RaldaVio.Launcher.Models.LogIn;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Launcher.ViewModels;
 using RaldaVio.Launcher.ViewModels.Pages;
 using RaldaVio.Launcher.ViewModels.Pages.Profile;

@@ -14,13 +14,13 @@ namespace RaldaVio.Launcher.Models.ConnectStatus
             set;
         }
 
-        public Button ChangetatusBtn
+        public Button ChangeStatusBtn
         {
             get;
             set;
         }
 
-        public bool IsEmpty => Menu == null || ChangetatusBtn == null;
+        public bool IsEmpty => Menu == null || ChangeStatusBtn == null;
 
         /// <summary>
         /// Write-only. It throws if Menu has not been set yet.
@@ -29,13 +29,13 @@ namespace RaldaVio.Launcher.Models.ConnectStatus
 
         /// <summary>
         /// Anchors the button's own context menu below the button, shifted 31 units left.
-        /// ChangetatusBtn.ContextMenu must already be assigned.
+        /// ChangeStatusBtn.ContextMenu must already be assigned.
         /// </summary>
         public void Replace()
         {
-            ChangetatusBtn.ContextMenu.Placement = PlacementMode.Bottom;
-            ChangetatusBtn.ContextMenu.PlacementTarget = ChangetatusBtn;
-            ChangetatusBtn.ContextMenu.HorizontalOffset = -31;
+            ChangeStatusBtn.ContextMenu.Placement = PlacementMode.Bottom;
+            ChangeStatusBtn.ContextMenu.PlacementTarget = ChangeStatusBtn;
+            ChangeStatusBtn.ContextMenu.HorizontalOffset = -31;
         }
     }
 }

@@ -12,7 +12,6 @@ using RaldaVio.Launcher.Models.AlertMessage;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Launcher.ViewModels;
 
 namespace RaldaVio.Launcher.Models.LogIn
@@ -76,7 +75,7 @@ namespace RaldaVio.Launcher.Models.LogIn
                 }
 
                 CustomWebRequest request = new CustomWebRequest();
-                request.CreateRequest(type, Models.WebRquestClient.WebRequestType.POST, header: headers, data: data, response: response);
+                request.CreateRequest(type, Models.WebRequestClient.WebRequestType.POST, header: headers, data: data, response: response);
                 return request;
             }
             catch (Exception e)
@@ -115,7 +114,7 @@ namespace RaldaVio.Launcher.Models.LogIn
                 };
                 
                 CustomWebRequest request = new CustomWebRequest();
-                request.CreateRequest(RequestUrlType.LOG_IN_AS_GUEST, Models.WebRquestClient.WebRequestType.GET, response: response);
+                request.CreateRequest(RequestUrlType.LOG_IN_AS_GUEST, Models.WebRequestClient.WebRequestType.GET, response: response);
                 return request;
             }
             catch (Exception e)

@@ -27,7 +27,7 @@ namespace RaldaVio.Launcher.Models.User
         public string GetFirstName => !IsUserLoggedIn ? "" : SignInUserInfo?.FirstName;
         public string GetLastName => !IsUserLoggedIn ? "" : SignInUserInfo?.LastName;
         public string GetProfileImageUrl => !IsUserLoggedIn ? "" : SignInUserInfo?.ProfileImageUrl?.Replace("\\", "%5C");
-        public RaldaVio.Backend.SerializeObject.Vector3DTO LastPostionInVR
+        public RaldaVio.Backend.SerializeObject.Vector3DTO LastPositionInVR
         {
             get => !IsUserLoggedIn ? new RaldaVio.Backend.SerializeObject.Vector3DTO() : SignInUserInfo?.LastPositionInVR;
             set

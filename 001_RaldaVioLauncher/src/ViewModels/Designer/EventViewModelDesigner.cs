@@ -1,4 +1,4 @@
-using RaldaVio.Launcher.ViewModels.Evemts;
+using RaldaVio.Launcher.ViewModels.Events;
 
 namespace RaldaVio.Launcher.ViewModels.Designer
 {

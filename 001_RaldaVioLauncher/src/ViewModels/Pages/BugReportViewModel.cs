@@ -8,7 +8,6 @@ using RaldaVio.Launcher.Models.AlertMessage;
 using RaldaVio.Launcher.Models.BugReport;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Launcher.ViewModels.CustomInputField;
 using RaldaVio.Launcher.ViewModels.Pages.BugReport;
 
@@ -440,7 +439,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             // The upload gets the attached file list before Reload, which also reloads
             // AttachFiles. Swapping these two lines would hand the upload whatever
             // AttachFiles.Reload leaves behind.
-            _uploadFiles?.UpladiFiles(_reportId, AttachFiles.GetAllAttachedFiles, EndUploadFiles, UploadProgress);
+            _uploadFiles?.UploadFiles(_reportId, AttachFiles.GetAllAttachedFiles, EndUploadFiles, UploadProgress);
             // The form clears as soon as the upload starts, not when it ends.
             Reload();
         }

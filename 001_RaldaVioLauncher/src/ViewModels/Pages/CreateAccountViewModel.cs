@@ -2,7 +2,6 @@ using RaldaVio.Backend.Launcher.Login;
 using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Launcher.ViewModels.CustomInputField;
 using System;
 using System.Windows.Input;

@@ -1,5 +1,5 @@
 using RaldaVio.Launcher.Models.MainPage.Account;
-using RaldaVio.Launcher.ViewModels.Evemts;
+using RaldaVio.Launcher.ViewModels.Events;
 using RaldaVio.Launcher.ViewModels.Pages.News;
 
 namespace RaldaVio.Launcher.ViewModels.Pages

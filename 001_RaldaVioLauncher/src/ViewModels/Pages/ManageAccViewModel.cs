@@ -6,7 +6,6 @@ using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Launcher.ViewModels.CustomInputField;
 using RaldaVio.Launcher.ViewModels.Pages.OpenSea;
 using RaldaVio.Launcher.ViewModels.Pages.Profile;

@@ -9,7 +9,6 @@ using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 
 namespace RaldaVio.Launcher.ViewModels.Pages
 {

@@ -257,7 +257,7 @@ namespace RaldaVio.Launcher.ViewModels.PopUp
 			string format   = Path.GetExtension(_filePath).Trim('.');
 			string fileName = Path.GetFileName(_filePath);
 
-			var url = RequestUrlHelper.Instance.GetUrlByRequestType(Models.WebRquestClient.RequestUrlType.UPLOAD_PROFILE_IMAGE);
+			var url = RequestUrlHelper.Instance.GetUrlByRequestType(Models.WebRequestClient.RequestUrlType.UPLOAD_PROFILE_IMAGE);
 
 
 			using (var client = new HttpClient())

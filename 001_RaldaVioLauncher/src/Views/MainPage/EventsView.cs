@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using RaldaVio.Launcher.ViewModels.Evemts;
+using RaldaVio.Launcher.ViewModels.Events;
 
 namespace RaldaVio.Launcher.Views.MainPage
 {

@@ -2,7 +2,7 @@ using System;
 using RaldaVio.Backend.Login;
 using RaldaVio.Backend.User;
 using RaldaVio.Launcher.Models.User;
-using RaldaVio.Launcher.Models.WebRquestClient;
+using RaldaVio.Launcher.Models.WebRequestClient;
 using Xunit;
 
 namespace RaldaVio.Tests.Launcher.Accounts

@@ -32,7 +32,7 @@ namespace RaldaVio.Tests.Launcher.Clients
 		}
 
 		[Fact]
-		public void TryDwonload_WritesArchiveWithProgressAndCompletion()
+		public void TryDownload_WritesArchiveWithProgressAndCompletion()
 		{
 			var save = Path.Combine(_root, "Client_VR.dorranix");
 			var helper = new FtpDownloadHelper(new Uri($"ftp://127.0.0.1:{_server.Port}/VR/Archive/1.0.0.0.dorranix"), save);
@@ -46,7 +46,7 @@ namespace RaldaVio.Tests.Launcher.Clients
 			File.WriteAllBytes(save, new byte[_archive.Length * 2]);
 
 			Assert.Equal(_archive.Length, helper.FileSize);
-			helper.TryDwonload();
+			helper.TryDownload();
 
 			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
 			Assert.Null(error);
@@ -56,7 +56,7 @@ namespace RaldaVio.Tests.Launcher.Clients
 		}
 
 		[Fact]
-		public void TryDwonload_ServerNeverSendsTheWholeFile_RaisesError()
+		public void TryDownload_ServerNeverSendsTheWholeFile_RaisesError()
 		{
 			var save = Path.Combine(_root, "Client_VR.dorranix");
 			var helper = new FtpDownloadHelper(new Uri($"ftp://127.0.0.1:{_server.Port}/VR/Archive/1.0.0.0.dorranix"), save);
@@ -67,7 +67,7 @@ namespace RaldaVio.Tests.Launcher.Clients
 			helper.OnError += e => { error = e; finished.Set(); };
 			_server.TransfersEndAt = 40000;
 
-			helper.TryDwonload();
+			helper.TryDownload();
 
 			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
 			Assert.NotNull(error);
@@ -75,7 +75,7 @@ namespace RaldaVio.Tests.Launcher.Clients
 		}
 
 		[Fact]
-		public void TryDwonload_MissingFile_RaisesError()
+		public void TryDownload_MissingFile_RaisesError()
 		{
 			var save = Path.Combine(_root, "Client_PC.dorranix");
 			var helper = new FtpDownloadHelper(new Uri($"ftp://127.0.0.1:{_server.Port}/2D/Archive/9.9.9.9.dorranix"), save);
@@ -85,7 +85,7 @@ namespace RaldaVio.Tests.Launcher.Clients
 			helper.OnCompleted += (received, total) => { completed = true; finished.Set(); };
 			helper.OnError += e => { error = e; finished.Set(); };
 
-			helper.TryDwonload();
+			helper.TryDownload();
 
 			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
 			Assert.NotNull(error);

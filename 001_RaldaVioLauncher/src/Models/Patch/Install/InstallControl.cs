@@ -118,7 +118,7 @@ namespace RaldaVio.Launcher.Models.Patch.Install
                             " Client size is [" + ChangeFormat(_fileDownloader.FileSize, 2) + "]\n" +
                             "]");
                 Debugger.Log("Start download [" + CurrentClient.ToString() + "] client [" + SerialiseHelper.Serialise(remoteArchiveFile) + "]");
-                _fileDownloader.TryDwonload();
+                _fileDownloader.TryDownload();
             }
             catch (Exception exception)
             {

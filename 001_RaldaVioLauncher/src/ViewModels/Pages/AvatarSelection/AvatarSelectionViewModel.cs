@@ -5,7 +5,7 @@ using RaldaVio.Core.Logger;
 using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
-using RaldaVio.Launcher.Models.WebRquestClient;
+using RaldaVio.Launcher.Models.WebRequestClient;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -46,7 +46,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
         }
 
         string avatarDescription;
-        public string AvatarDesription { get => avatarDescription; 
+        public string AvatarDescription { get => avatarDescription; 
             set
             {
                 if (string.Equals(avatarDescription, value))
@@ -236,7 +236,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                         _selectedAvatar = null;
                         IsCanUseThisAvatar = true;
                         AvatarName = string.Empty;
-                        AvatarDesription = string.Empty;
+                        AvatarDescription = string.Empty;
                         AvatarPreview = null;
                     }
 
@@ -362,7 +362,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
             GenerateDorranixAvatars();
             // Same placeholders as UserLogOut restores.
             AvatarName = "Avatar Name";
-            AvatarDesription = "Avatar Desription";
+            AvatarDescription = "Avatar Desription";
             IsCanUseThisAvatar = true;
             IsCanUseThisAvatarRequest = false;
             IsCollectionLoaded = true;
@@ -533,7 +533,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
                     IsCanUseThisAvatar = true;
 
                 AvatarName = item.GetAvatarName;
-                AvatarDesription = item.GetAvatarDescription;
+                AvatarDescription = item.GetAvatarDescription;
                 AvatarPreview = item.AvatarPreview;
             }
         }
@@ -592,7 +592,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.AvatarSelection
             IsCanUseThisAvatar = true;
             AvatarPreview = null;
             AvatarName = "Avatar Name";
-            AvatarDesription = "Avatar Desription";
+            AvatarDescription = "Avatar Desription";
             ResetContainer();
             ClearSort();
         }

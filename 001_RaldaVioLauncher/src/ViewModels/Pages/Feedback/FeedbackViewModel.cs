@@ -7,7 +7,6 @@ using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.AlertMessage;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Launcher.ViewModels.CustomInputField;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.Feedback

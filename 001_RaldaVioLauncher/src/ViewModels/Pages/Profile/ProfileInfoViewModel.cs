@@ -10,7 +10,7 @@ using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.ConnectStatus;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
-using RaldaVio.Launcher.Models.WebRquestClient;
+using RaldaVio.Launcher.Models.WebRequestClient;
 using AlertMessage = RaldaVio.Launcher.Models.AlertMessage;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.Profile
@@ -292,7 +292,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.Profile
         public void UpdateUserPosInVR()
         {
             // A user with no position shows zeros, not the previous user's position.
-            Vector3DTO lastPositionInVr = UserConfig.Instance?.LastPostionInVR ?? new Vector3DTO();
+            Vector3DTO lastPositionInVr = UserConfig.Instance?.LastPositionInVR ?? new Vector3DTO();
 
             LocationX = lastPositionInVr.GetX().ToString();
             LocationY = lastPositionInVr.GetY().ToString();

@@ -1,7 +1,6 @@
 using RaldaVio.Launcher.Models;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using RaldaVio.Launcher.ViewModels.CustomInputField;
 using System.Collections.Generic;
 using System.Windows.Input;

@@ -9,7 +9,6 @@ using RaldaVio.Launcher.Models.MainPage.Account;
 using RaldaVio.Launcher.Models.PopUp;
 using RaldaVio.Launcher.Models.User;
 using RaldaVio.Launcher.Models.WebRequestClient;
-using RaldaVio.Launcher.Models.WebRquestClient;
 using AlertMessage = RaldaVio.Launcher.Models.AlertMessage;
 
 namespace RaldaVio.Launcher.ViewModels.Pages.Sign

@@ -20,7 +20,7 @@ namespace RaldaVio.Launcher.Views.MainPage.Profile
 
         private void ProfileInfoView_Loaded(object sender, RoutedEventArgs e)
         {
-            _elements = new ConnectStatusElements { Menu = StatusMenu, ChangetatusBtn = ChangeStatusBtn };
+            _elements = new ConnectStatusElements { Menu = StatusMenu, ChangeStatusBtn = ChangeStatusBtn };
             ((ProfileInfoViewModel)DataContext).PageLoaded.Execute(_elements);
         }
 

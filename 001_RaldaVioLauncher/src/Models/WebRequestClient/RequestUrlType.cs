@@ -1,4 +1,4 @@
-namespace RaldaVio.Launcher.Models.WebRquestClient
+namespace RaldaVio.Launcher.Models.WebRequestClient
 {
 	public enum RequestUrlType
 	{

@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 using RaldaVio.Backend.ExceptionDetail;
 
-namespace RaldaVio.Launcher.Models.WebRquestClient
+namespace RaldaVio.Launcher.Models.WebRequestClient
 {
 	/// <summary>
 	/// A failed request: the backend's ProblemDetail (Status, Title, Description), or the HTTP

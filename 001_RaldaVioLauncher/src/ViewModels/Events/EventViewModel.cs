@@ -1,4 +1,4 @@
-namespace RaldaVio.Launcher.ViewModels.Evemts
+namespace RaldaVio.Launcher.ViewModels.Events
 {
     using System;
     using System.Collections.ObjectModel;
@@ -43,7 +43,7 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
             // the completion is posted back to that thread and cannot run before these collections
             // exist.
             Events                                         = new ObservableCollection<EventItemViewModel>();
-            EventsSwitcBtn                                 = new ObservableCollection<RadioButton>();
+            EventsSwitchBtn                                 = new ObservableCollection<RadioButton>();
             _currentEvent                                  = 0;
             App.OnWindowStateChanged += WindowStateChanged;
         }
@@ -74,12 +74,12 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
         ///<summary>
         /// List of switch button
         ///</summary>
-        public ObservableCollection<RadioButton> EventsSwitcBtn
+        public ObservableCollection<RadioButton> EventsSwitchBtn
         {
             get => _eventsSwitchBtn;
             set
             {
-                if (object.Equals(EventsSwitcBtn, value)) return;
+                if (object.Equals(EventsSwitchBtn, value)) return;
                 _eventsSwitchBtn = value;
                 OnPropertyChanged();
             }
@@ -187,7 +187,7 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
             }
 
             // Checks the first indicator to match the starting _currentEvent of 0.
-            EventsSwitcBtn[0].IsChecked = true;
+            EventsSwitchBtn[0].IsChecked = true;
             _switchEventTimer = new DispatcherTimer();
             _switchEventTimer.Tick += SwitchEventTick;
             _switchEventTimer.Interval = TimeSpan.FromSeconds(4);
@@ -200,7 +200,7 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
         /// </summary>
         public void AddEvent(string url, string fileUrl)
         {
-            EventsSwitcBtn.Add(GetSwitchButton);
+            EventsSwitchBtn.Add(GetSwitchButton);
             Events.Add(new EventItemViewModel(url, fileUrl));
         }
 
@@ -212,13 +212,13 @@ namespace RaldaVio.Launcher.ViewModels.Evemts
             // Wraps to the first event after the last one: with 3 events the order is 0, 1, 2, 0.
             // Manual switches also set _currentEvent, so the rotation continues from the event the
             // user picked.
-            if (_currentEvent == EventsSwitcBtn.Count - 1)
+            if (_currentEvent == EventsSwitchBtn.Count - 1)
                 _currentEvent = -1;
             _currentEvent++;
             // Scrolls through the button's own command, then checks the button so the indicator
             // follows.
-            EventsSwitcBtn[_currentEvent].Command.Execute(_currentEvent);
-            EventsSwitcBtn[_currentEvent].IsChecked = true;
+            EventsSwitchBtn[_currentEvent].Command.Execute(_currentEvent);
+            EventsSwitchBtn[_currentEvent].IsChecked = true;
         }
         private void WindowStateChanged(WindowState state)
         {

@@ -6,7 +6,7 @@ using System.Threading;
 using Newtonsoft.Json;
 using RaldaVio.Core.Logger;
 using RaldaVio.Launcher.Helpers;
-using RaldaVio.Launcher.Models.WebRquestClient;
+using RaldaVio.Launcher.Models.WebRequestClient;
 
 namespace RaldaVio.Launcher.Models.WebRequestClient
 {

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace RaldaVio.Launcher.Models.WebRquestClient
+namespace RaldaVio.Launcher.Models.WebRequestClient
 {
 	/// <summary>
 	/// The outcome of a CustomWebRequest: SUCCESS with the response body, or ERROR with Error.
