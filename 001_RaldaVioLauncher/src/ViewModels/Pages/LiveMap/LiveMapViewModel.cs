@@ -77,7 +77,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                 if (_minZoom == value) { return; }
                 _minZoom = value;
                 OnPropertyChanged(nameof(LoadPage));
-                OnPropertyChanged(nameof(ZoomIn));
+                OnPropertyChanged(nameof(ZoomOut));
                 OnPropertyChanged();
             }
         }
@@ -91,7 +91,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                 if (_maxZoom == value) { return; }
                 _maxZoom = value;
                 OnPropertyChanged(nameof(LoadPage));
-                OnPropertyChanged(nameof(ZoomOut));
+                OnPropertyChanged(nameof(ZoomIn));
                 OnPropertyChanged();
             }
         }
@@ -211,7 +211,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                     UnLoad();
                 });
 
-        public ICommand ZoomIn
+        public ICommand ZoomOut
             => new RelayCommand(
                 res => 
                 {
@@ -223,7 +223,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages.LiveMap
                     _mapControl?.UpdateZoom(Scale);
                 });
         
-        public ICommand ZoomOut 
+        public ICommand ZoomIn
             => new RelayCommand(
                 res => 
                 {
