@@ -144,7 +144,7 @@ namespace RaldaVio.Launcher.ViewModels
                 _isLoaderEnabled = value;
                 OnPropertyChanged();
             }
-        }     // for init / verifire animation
+        }     // for init / verify animation
         /// <summary>
         /// The radio button that last ran SwitchMainPage. It is kept so ResetMenu can uncheck it.
         /// </summary>
@@ -358,7 +358,7 @@ namespace RaldaVio.Launcher.ViewModels
                     App.SetWindowState(WindowState.Minimized);
                 });
             }
-        }  // used to minimyze lonuer window
+        }  // used to minimize launcher window
         public ICommand MaximizeWindow
         {
             get
@@ -368,7 +368,7 @@ namespace RaldaVio.Launcher.ViewModels
                     App.SetWindowState(WindowState.Maximized);
                 });
             }
-        }  // used to maximyze launcher window
+        }  // used to maximize launcher window
         public ICommand CloseWindow
         {
             get
@@ -388,7 +388,7 @@ namespace RaldaVio.Launcher.ViewModels
                     App.MoveWindow();
                 });
             }
-        }         // lonuer window can be drag and drop;
+        }         // launcher window can be drag and drop;
         /// <summary>
         /// The parameter must be a RadioButton whose Tag holds a PageType, and anything else throws
         /// on the casts. The button is remembered even when the page does not change.
@@ -507,13 +507,13 @@ namespace RaldaVio.Launcher.ViewModels
             };
             timer.Interval = TimeSpan.FromSeconds(5);
             timer.Start();
-        }               // init ping in lonuer for update time
+        }               // init ping in launcher for update time
 
         #endregion
 
         #region Thread to refresh ping 
         /// <summary>
-        /// Отправляем запрос серверу, о получении пинга  
+        /// Sends a ping to the server  
         /// </summary>
         private void CalculatePing(string ip)
         {
@@ -543,7 +543,7 @@ namespace RaldaVio.Launcher.ViewModels
                 _canGetPing = true;
                 Debugger.Log($"Error get ping from IP [{ip}]\n" + exception.Message);
             }
-         }        // отправляем запрос, что бы получить пинг, а потом колбэк на загрузку
+         }        // sends the ping, then the callback reads the reply
         private void PingCompletedCallback(object sender, PingCompletedEventArgs e)
         {
             // Re-opened even when the ping failed. On error the previous value stays on screen.
@@ -552,7 +552,7 @@ namespace RaldaVio.Launcher.ViewModels
             (e.UserState as AutoResetEvent)?.Dispose();
             if (e.Error != null) return;
             DisplayReply(e.Reply);
-        }       // колбек с вычислением пинга
+        }       // callback that shows the ping time
         /// <summary>
         /// Colour bands by round trip: up to 90 ms gets the first colour, 91 to 200 ms the second,
         /// and above 200 ms the third. For example, a 150 ms reply shows "150ms" in the second
@@ -575,7 +575,7 @@ namespace RaldaVio.Launcher.ViewModels
             {
                 PingForeground = Color.FromArgb(255, 255, 37, 15);
             }
-        }         // return ping in lonuer as ms
+        }         // return ping in launcher as ms
 
         #endregion
 

@@ -133,7 +133,7 @@ namespace RaldaVio.Launcher.ViewModels.Events
         }
      
         /// <summary>
-        /// Запускаем загрузку эвентов когда загрузился конфиг
+        /// Starts loading the events once the config has loaded
         /// </summary>
         private void RemoteConfigLoaded()
         {
@@ -142,7 +142,7 @@ namespace RaldaVio.Launcher.ViewModels.Events
         }
 
         /// <summary>
-        /// Асинхронная загрузка списка эвентов
+        /// Loads the events list asynchronously
         /// </summary>
         /// <param name="eventsListFileUrl"></param>
         private void LoadEvents(string eventsListFileUrl)
@@ -160,7 +160,7 @@ namespace RaldaVio.Launcher.ViewModels.Events
 
         }
         /// <summary>
-        /// Загрузилась эвентов - начинаем отображать их
+        /// The events list has loaded: starts showing the events
         /// </summary>
         private void EventsListDownloadComplete(object sender, DownloadStringCompletedEventArgs e)
         {
@@ -196,7 +196,7 @@ namespace RaldaVio.Launcher.ViewModels.Events
         }
 
         /// <summary>
-        /// Создаем эвент, и добавляем в лист переключателей
+        /// Creates an event and adds its button to the switch buttons
         /// </summary>
         public void AddEvent(string url, string fileUrl)
         {
@@ -205,7 +205,7 @@ namespace RaldaVio.Launcher.ViewModels.Events
         }
 
         /// <summary>
-        /// Плавабельное меню
+        /// Switches the events in turn
         /// </summary>
         private void SwitchEventTick(object sender, EventArgs e)
         {
