@@ -70,7 +70,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             }
         }
 
-        private Frame _dynamicContentV
+        private Frame DynamicContentFrame
         {
             get { return _dynamicContent; }
             set
@@ -91,17 +91,17 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             {
                 return new RelayCommand((res) =>
                 {
-                    if (_dynamicContentV != null)
+                    if (DynamicContentFrame != null)
                     {
-                        _dynamicContentV.Navigated -= DynamicContentChanged;
+                        DynamicContentFrame.Navigated -= DynamicContentChanged;
                     }
-                    _dynamicContentV = res as Frame;
-                    if (_dynamicContentV == null)
+                    DynamicContentFrame = res as Frame;
+                    if (DynamicContentFrame == null)
                     {
                         return;
                     }
 
-                    _dynamicContentV.Navigated += DynamicContentChanged;
+                    DynamicContentFrame.Navigated += DynamicContentChanged;
 
                     // The first view is chosen once the frame exists, from the login state at that
                     // moment.
@@ -124,11 +124,11 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             }
 
             // PageType is updated even when no frame is available.
-            if (_dynamicContentV == null)
+            if (DynamicContentFrame == null)
             {
                 return;
             }
-            _dynamicContentV.Content = UpdatePage();
+            DynamicContentFrame.Content = UpdatePage();
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         public void UpdatePage(AccountPageType pageType)
         {
             PageType = pageType;
-            _dynamicContentV.Content = UpdatePage();
+            DynamicContentFrame.Content = UpdatePage();
         }
 
         /// <summary>
@@ -174,14 +174,14 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         /// </summary>
         private void DynamicContentChanged(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            if (_dynamicContentV == null)
+            if (DynamicContentFrame == null)
             {
                 return;
             }
 
-            if (_dynamicContentV.NavigationService.CanGoBack)
+            if (DynamicContentFrame.NavigationService.CanGoBack)
             {
-                _dynamicContentV.NavigationService.RemoveBackEntry();
+                DynamicContentFrame.NavigationService.RemoveBackEntry();
             }
         }
         #endregion

@@ -173,7 +173,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
             {
                 return new RelayCommand((res) =>
                 {
-                    // Only a RALDAVIO sign-in can link a wallet. Other users get a warning and no
+                    // Only a DORRANIX_USER sign-in can link a wallet. Other users get a warning and no
                     // browser opens.
                     if (!UserConfig.Instance.UserSignInAs(SignInType.DORRANIX_USER))
                     {

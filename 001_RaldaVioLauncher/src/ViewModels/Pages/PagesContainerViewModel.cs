@@ -42,7 +42,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         /// This private setter only stores the value and raises notifications. Page switching
         /// happens in the public setter.
         /// </summary>
-        private PageType _currentPageT
+        private PageType StoredPageType
         {
             get { return _currentPageType; }
             set
@@ -62,14 +62,14 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         /// </summary>
         public PageType CurrentPageType
         {
-            get => _currentPageT;
+            get => StoredPageType;
             set
             {
                 if (CurrentPageType == value)
                 {
                     return;
                 }
-                _currentPageT = value;
+                StoredPageType = value;
                 // This must follow the assignment above, because SwitchPage reads
                 // _currentPageType.
                 SwitchPage();
@@ -93,7 +93,7 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         }
 
         #region protected
-        private Frame _pagesViewerF
+        private Frame PagesViewerFrame
         {
             get { return _pagesViewer; }
             set
@@ -116,10 +116,10 @@ namespace RaldaVio.Launcher.ViewModels.Pages
                 return new RelayCommand((res) =>
                 {
                     // A parameter that is not a Frame clears the stored frame.
-                    _pagesViewerF = res as Frame;
-                    if (_pagesViewerF != null)
+                    PagesViewerFrame = res as Frame;
+                    if (PagesViewerFrame != null)
                     {
-                        _pagesViewerF.Navigated += PageChanged;
+                        PagesViewerFrame.Navigated += PageChanged;
                     }
                 });
             }
@@ -151,14 +151,14 @@ namespace RaldaVio.Launcher.ViewModels.Pages
         /// </summary>
         private void PageChanged(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            if (_pagesViewerF == null)
+            if (PagesViewerFrame == null)
             {
                 return;
             }
 
-            if (_pagesViewerF.NavigationService.CanGoBack)
+            if (PagesViewerFrame.NavigationService.CanGoBack)
             {
-                _pagesViewerF.NavigationService.RemoveBackEntry();
+                PagesViewerFrame.NavigationService.RemoveBackEntry();
             }
         }
 
