@@ -60,8 +60,6 @@ namespace RaldaVio.Launcher.Models.BugReport
             }
 
             IsBusy = true;
-            var reqParams2 = new List<KeyValuePair<string, string>>();
-            reqParams2.Add(new KeyValuePair<string, string>("?IdOfBugReport=", _reportId.ToString()));
             try
             {
                 var fileStream = new FileStream(_uploadFiles[_currentFileIndex], FileMode.Open, FileAccess.Read);
